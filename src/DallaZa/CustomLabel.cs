@@ -1,0 +1,55 @@
+namespace DallaZa
+{
+    public class CustomLabel : System.Windows.Forms.Label
+    {
+        public CustomLabel()
+        {
+            //Nothing
+        }
+
+        protected override void OnPaint(System.Windows.Forms.PaintEventArgs e)
+        {
+            // Bereich der gezeichnet werden muss ermitteln
+            System.Drawing.Rectangle r;
+            r = this.DisplayRectangle;
+
+            // Label mit der BackColor vollständig füllen...
+            System.Drawing.SolidBrush z;
+            z = new System.Drawing.SolidBrush(this.BackColor);
+            e.Graphics.FillRectangle(z, r);
+            if (z != null)
+            {
+                z.Dispose();
+            }
+            z = null;
+
+            if (!string.IsNullOrEmpty(this.Text))
+            {
+                // Drawing String Format
+                System.Drawing.StringFormat m_sf = new System.Drawing.StringFormat();
+                m_sf.Alignment = System.Drawing.StringAlignment.Center;
+                m_sf.LineAlignment = System.Drawing.StringAlignment.Center;
+                m_sf.Trimming = System.Drawing.StringTrimming.Word;
+
+                // Drawing Details
+                System.Drawing.Font f = this.Font;
+                System.Drawing.SolidBrush ztext = new System.Drawing.SolidBrush(ForeColor);
+                System.Drawing.Rectangle rc = new System.Drawing.Rectangle(0, 0, r.Width, r.Height);
+
+                // Text zeichnen
+                e.Graphics.DrawString(this.Text, f, ztext, rc, m_sf);
+                if (ztext != null)
+                {
+                    ztext.Dispose();
+                }
+                ztext = null;
+
+                if (m_sf != null)
+                {
+                    m_sf.Dispose();
+                }
+                m_sf = null;
+            }
+        }
+    }
+}
