@@ -1427,5 +1427,20 @@ namespace DallaZa
                 AddinManager.Log.AddException("OutlookUtils.RemoveProcessedCategory", ex);
             }
         }
+
+        // Marks the item changed so that Outlook saves it: the Subject is set again to itself.
+        public static void MakeChanged(object item)
+        {
+            try
+            {
+                if (item == null) return;
+                object subject = item.GetType().InvokeMember("Subject", BindingFlags.GetProperty, null, item, new object[0]);
+                item.GetType().InvokeMember("Subject", BindingFlags.SetProperty, null, item, new object[] { subject == null ? string.Empty : subject.ToString() });
+            }
+            catch (System.Exception ex)
+            {
+                AddinManager.Log.AddException("OutlookUtils.MakeChanged", ex);
+            }
+        }
     }
 }
