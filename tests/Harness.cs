@@ -45,13 +45,14 @@ namespace DallaZa.Tests
         {
             Exception error = null;
             T result = default(T);
-            invoker.Invoke((Action)(() => { try { result = func(); } catch (Exception ex) { error = ex; } }));
+            using (ExecutionContext.SuppressFlow()) // the UI thread keeps its own culture, as in Outlook
+                invoker.Invoke((Action)(() => { try { result = func(); } catch (Exception ex) { error = ex; } }));
             if (error != null) throw new Exception("on the UI thread: " + error.Message, error);
             return result;
         }
 
         /// <summary>Starts an action that may open a modal window, without waiting for it.</summary>
-        public static void Post(Action action) => invoker.BeginInvoke(action);
+        public static void Post(Action action) { using (ExecutionContext.SuppressFlow()) invoker.BeginInvoke(action); }
 
         public static T WaitFor<T>(Func<T> probe, int seconds = 30) where T : class
         {
@@ -84,6 +85,13 @@ namespace DallaZa.Tests
 
         public static bool MessageOpen() =>
             Run(() => System.Windows.Forms.Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "MessageBoxForm" && f.Visible));
+    }
+
+    public static class Controls
+    {
+        /// <summary>A control of the add-in's form or dialog, by its field name.</summary>
+        public static T Control<T>(this Form form, string field) where T : Control =>
+            (T)form.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
     }
 
     /// <summary>The stand-in Outlook with the real add-in connected to it.</summary>

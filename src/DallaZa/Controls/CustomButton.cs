@@ -10,11 +10,6 @@ namespace DallaZa
         private Image highlitedImage;
         private bool mouseOver;
 
-        public CustomButton()
-        {
-            this.TextImageRelation = TextImageRelation.ImageAboveText;
-        }
-
         public new Image Image
         {
             get { return image; }
@@ -30,6 +25,7 @@ namespace DallaZa
         private void updateImage()
         {
             base.Image = mouseOver && highlitedImage != null ? highlitedImage : image;
+            this.TextImageRelation = base.Image != null ? TextImageRelation.ImageAboveText : TextImageRelation.Overlay;
         }
 
         protected override void OnMouseEnter(EventArgs e)

@@ -37,7 +37,6 @@ namespace DallaZa
                 bool newer = info != null && !string.IsNullOrEmpty(info.url) && !string.IsNullOrEmpty(info.version)
                     && new Version(info.version) > Assembly.GetExecutingAssembly().GetName().Version;
                 offered = newer ? info : null;
-                AddinManager.Log.AddMessage("Updater.check: offered " + (info == null ? "nothing" : info.version) + (newer ? ", newer" : ""));
                 Utils.CurrentModule.SendMessage(newer ? WM_SHOW_UPDATE_BUTTON : WM_HIDE_UPDATE_BUTTON);
             }
             catch (ThreadAbortException) { }

@@ -78,8 +78,8 @@ namespace AddinExpress.MSO
             HostMajorVersion = hostMajorVersion;
             var app = (Microsoft.Office.Interop.Outlook.Application)application;
             foreach (var manager in Parts<ADXOlFormsManager>()) manager.Connect(app);
-            foreach (var events in Parts<ADXOutlookAppEvents>()) events.Connect(app);
-            app.NewInspector += inspector => Guard(() => BuildInspector((OutlookInspector)inspector));
+            foreach (var events in Parts<ADXOutlookAppEvents>()) events.Connect(this, app);
+            app.NewInspector += inspector => { if (HostApplication == app) Guard(() => BuildInspector((OutlookInspector)inspector)); };
             Guard(() => AddinInitialize?.Invoke(this, EventArgs.Empty));
         }
 
@@ -97,6 +97,15 @@ namespace AddinExpress.MSO
 
         /// <summary>Host: raises AddinBeginShutdown.</summary>
         public void OnBeginShutdown() => Guard(() => AddinBeginShutdown?.Invoke(this, EventArgs.Empty));
+
+        /// <summary>Host: unloads the module: its buttons and forms leave the windows and Outlook's events no longer reach it.</summary>
+        public void OnDisconnection()
+        {
+            HostApplication = null;
+            foreach (var manager in Parts<ADXOlFormsManager>()) manager.RemoveForms();
+            foreach (var view in views) { view.Item.Owner?.Items.Remove(view.Item); view.Item.Dispose(); }
+            views.Clear();
+        }
 
         internal static void Guard(Action action)
         {

@@ -35,20 +35,21 @@ namespace AddinExpress.MSO
         public event ADXOlExplorer_EventHandler ExplorerFolderSwitch;
         public event ADXOlExplorer_EventHandler ExplorerSelectionChange;
 
-        internal void Connect(Application app)
+        internal void Connect(ADXAddinModule module, Application app)
         {
+            void Raise(Action action) { if (module.HostApplication == app) ADXAddinModule.Guard(action); }
             app.ItemSend += (object item, ref bool cancel) =>
             {
                 var e = new ADXOlItemSendEventArgs(item, cancel);
-                ADXAddinModule.Guard(() => ItemSend?.Invoke(this, e));
+                Raise(() => ItemSend?.Invoke(this, e));
                 cancel = e.Cancel;
             };
-            app.Quit += () => ADXAddinModule.Guard(() => Quit?.Invoke(this, EventArgs.Empty));
+            app.Quit += () => Raise(() => Quit?.Invoke(this, EventArgs.Empty));
             app.NewInspector += inspector => inspector.Activate += () =>
-                ADXAddinModule.Guard(() => InspectorActivate?.Invoke(this, inspector, ((OutlookItem)inspector.CurrentItem).Parent?.Name ?? ""));
+                Raise(() => InspectorActivate?.Invoke(this, inspector, ((OutlookItem)inspector.CurrentItem).Parent?.Name ?? ""));
             var explorer = app.ActiveExplorer();
-            explorer.SelectionChange += () => ADXAddinModule.Guard(() => ExplorerSelectionChange?.Invoke(this, explorer));
-            explorer.FolderSwitch += () => ADXAddinModule.Guard(() => ExplorerFolderSwitch?.Invoke(this, explorer));
+            explorer.SelectionChange += () => Raise(() => ExplorerSelectionChange?.Invoke(this, explorer));
+            explorer.FolderSwitch += () => Raise(() => ExplorerFolderSwitch?.Invoke(this, explorer));
         }
     }
 

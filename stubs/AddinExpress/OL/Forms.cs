@@ -111,9 +111,15 @@ namespace AddinExpress.OL
 
         internal void Connect(Microsoft.Office.Interop.Outlook.Application app)
         {
-            app.NewInspector += inspector => ADXAddinModule.Guard(() => OnNewInspector((OutlookInspector)inspector));
+            app.NewInspector += inspector => { if (owner.HostApplication == app) ADXAddinModule.Guard(() => OnNewInspector((OutlookInspector)inspector)); };
             var explorer = app.ActiveExplorer();
-            explorer.SelectionChange += () => ADXAddinModule.Guard(() => OnSelectionChange(explorer));
+            explorer.SelectionChange += () => { if (owner.HostApplication == app) ADXAddinModule.Guard(() => OnSelectionChange(explorer)); };
+        }
+
+        internal void RemoveForms()
+        {
+            foreach (var item in Items)
+                foreach (var form in item.Forms.ToList()) Remove(item, form);
         }
 
         internal void AddExplorer(OutlookExplorer explorer)

@@ -257,7 +257,8 @@ namespace Office.StandIn
             Inspector = inspector;
             item = (OutlookItem)inspector.CurrentItem;
             Size = new Size(1000, 860);
-            var header = new Panel { Dock = DockStyle.Top, Height = 100 };
+            var header = new Panel { Dock = DockStyle.Top, Height = 100, Width = ClientSize.Width };
+            ToBox.Width = SubjectBox.Width = AttachmentsLabel.Width = ClientSize.Width - 160;
             header.Controls.AddRange(new Control[] { SendButton, AttachButton, new Label { Text = "To...", Location = new Point(90, 13), AutoSize = true }, ToBox,
                 new Label { Text = "Subject", Location = new Point(90, 43), AutoSize = true }, SubjectBox, AttachmentsLabel });
             SendButton.Visible = ToBox.Enabled = item is OutlookMailItem;
