@@ -71,10 +71,10 @@ namespace DallaZa.Tests
         public static T Window<T>(int seconds = 30) where T : Form =>
             WaitFor(() => System.Windows.Forms.Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible), seconds);
 
-        /// <summary>Waits for a message box, closes it and returns what it said.</summary>
+        /// <summary>Waits for a message box, closes it and returns what it said (the last opened: a box shown while another is open is on top of it).</summary>
         public static string CloseMessage(int seconds = 30)
         {
-            Form box = WaitFor(() => System.Windows.Forms.Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible), seconds);
+            Form box = WaitFor(() => System.Windows.Forms.Application.OpenForms.Cast<Form>().LastOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible), seconds);
             return Run(() =>
             {
                 string text = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);

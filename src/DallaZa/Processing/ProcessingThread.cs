@@ -30,12 +30,10 @@ namespace DallaZa
                MailItemWrapper item = MailItemWrapper.Load(filePath);
                if (item == null) continue;
 
-               // the temporary folder is cleared at start: write the attachments back from their saved bytes
+               // the temporary folder is cleared at start: write the working copies back from their saved bytes, at the
+               // paths the item keeps (Evtenix-attachments), so that they are removed after success
                foreach (AttachmentWrapper attachment in item.Attachments.Where(a => !File.Exists(a.FilePath) && a.Bytes != null))
-               {
-                  attachment.FilePath = Path.Combine(Utils.TempFolderPath, Guid.NewGuid().ToString() + attachment.GetExtension());
                   File.WriteAllBytes(attachment.FilePath, attachment.Bytes);
-               }
                lock (sync) queue.Add(item);
             }
          }
@@ -70,6 +68,7 @@ namespace DallaZa
                   signal.WaitOne();
                   continue;
                }
+               Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(AddinSettings.Language); // the menu may have switched it
                current.Process();
                Utils.RemoveFiles(Path.Combine(QueueFolderPath, current.EntryID + ".json"));
                lock (sync) current = null;
