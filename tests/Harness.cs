@@ -108,6 +108,8 @@ namespace DallaZa.Tests
         public Host(int hostVersion = 16, bool signedIn = true, OutlookApplication app = null)
         {
             if (signedIn) SignIn(); else WebServiceClient.Logout();
+            // a fresh Outlook starts with an empty queue: what an earlier test left queued is not this test's
+            if (app == null) foreach (FileInfo file in Directory.CreateDirectory(Path.Combine(Utils.DefaultFolderPath, "Queue")).GetFiles()) file.Delete();
             Ui.Run(() =>
             {
                 App = app ?? new OutlookApplication();
@@ -177,6 +179,8 @@ namespace DallaZa.Tests
                 App.Quit();
                 Module.Dispose();
             });
+            Settle();
+            Ui.Run(() => { foreach (Form form in System.Windows.Forms.Application.OpenForms.Cast<Form>().ToList()) form.Close(); });
         }
     }
 

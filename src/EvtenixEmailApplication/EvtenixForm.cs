@@ -477,6 +477,8 @@ namespace DallaZa
 
                     if (this.RecipientsList != null)
                         OutlookUtils.AddUserProperty(comObject, "Evtenix-recipients-list-id", this.RecipientsList.id);
+                    else
+                        OutlookUtils.DeleteUserProperty(comObject, "Evtenix-recipients-list-id");
                 }
                 OutlookUtils.AddUserProperty(comObject, "Evtenix-court-number", this.CourtFileNumber);
                 OutlookUtils.AddUserProperty(comObject, "Evtenix-case-name", this.CaseName);
@@ -1426,10 +1428,15 @@ namespace DallaZa
             }
         }
 
+        private DallaZa.WebService.CourthouseResult savedCourthouse = null;
+        private DallaZa.WebService.FilingMethodResult savedFilingMethod = null;
+
         public void tryLoadFilingInformation()
         {
             if (this.Status != MailItemStatus.File)
                 return;
+            this.savedCourthouse = this.Courthouse;
+            this.savedFilingMethod = this.FilingMethod;
             this.cbCourthouse.Items.Clear();
             this.Courthouse = new DallaZa.WebService.CourthouseResult("-1", "loading...");
             this.cbFilingMethod.Items.Clear();
@@ -1457,7 +1464,7 @@ namespace DallaZa
                 if (this.cbCourthouse.Items.Count > 0)
                 {
                     this.selfChange = true;
-                    this.cbCourthouse.SelectedIndex = 0;
+                    this.cbCourthouse.SelectedIndex = Math.Max(0, this.cbCourthouse.Items.IndexOf(this.savedCourthouse));
                     this.selfChange = false;
                 }
                 WebServiceClient.OnGetFilingMethodsComplete += this.onGetFilingMethodsComplete;
@@ -1484,7 +1491,7 @@ namespace DallaZa
                 if (this.cbFilingMethod.Items.Count > 0)
                 {
                     this.selfChange = true;
-                    this.cbFilingMethod.SelectedIndex = 0;
+                    this.cbFilingMethod.SelectedIndex = Math.Max(0, this.cbFilingMethod.Items.IndexOf(this.savedFilingMethod));
                     this.selfChange = false;
                 }
             }

@@ -1,5 +1,8 @@
 using AddinExpress.MSO;
+using AddinExpress.OL;
 using System;
+using System.Reflection;
+using System.Runtime.InteropServices;
 
 namespace DallaZa
 {
@@ -17,7 +20,7 @@ namespace DallaZa
 
         public override void ProcessWrite(ADXCancelEventArgs e)
         {
-            if (Form == null)
+            if (Form == null || isOpenInInspector())
                 return;
             try
             {
@@ -29,9 +32,36 @@ namespace DallaZa
             }
         }
 
+        // The reading pane's form still holds what the item had when it was selected: when the item is open in an
+        // inspector, the inspector's form writes the fields and takes the attachments.
+        private bool isOpenInInspector()
+        {
+            if (Form.ExplorerObj == null)
+                return false;
+            string entryId = ItemObj.GetType().InvokeMember("EntryID", BindingFlags.GetProperty, null, ItemObj, null) as string;
+            foreach (ADXOlFormsCollectionItem forms in new[] { Utils.CurrentModule.olFormInspectorItem, Utils.CurrentModule.olFormInspectorFileItem })
+            {
+                for (int i = 0; i < forms.FormInstanceCount; i++)
+                {
+                    object item = (forms.FormInstances(i) as EvtenixForm)?.GetItem();
+                    try
+                    {
+                        if (item != null && item.GetType().InvokeMember("EntryID", BindingFlags.GetProperty, null, item, null) as string == entryId)
+                            return true;
+                    }
+                    finally
+                    {
+                        if (item != null)
+                            Marshal.ReleaseComObject(item);
+                    }
+                }
+            }
+            return false;
+        }
+
         public override void ProcessBeforeAttachmentAdd(object attachment, ADXCancelEventArgs e)
         {
-            if (Form == null)
+            if (Form == null || isOpenInInspector())
                 return;
             try
             {

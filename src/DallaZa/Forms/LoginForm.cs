@@ -36,6 +36,7 @@ namespace DallaZa
         protected override void OnShown(EventArgs e)
         {
             base.OnShown(e);
+            ProgressForm.HideProgress(); // asked again during a send: the progress window (TopMost) would cover it
             if (string.IsNullOrEmpty(tbEmail.Text))
                 tbEmail.Focus();
             else

@@ -278,10 +278,10 @@ namespace DallaZa
         {
             switch (status)
             {
-                case MailItemStatus.LargeShare: return strings.ButtonLargeShare;
-                case MailItemStatus.Serve: return strings.ButtonServe;
-                case MailItemStatus.Consent: return strings.ButtonConsent;
-                case MailItemStatus.File: return strings.ButtonFile;
+                case MailItemStatus.LargeShare: case MailItemStatus.LargeSharing: case MailItemStatus.LargeShared: return strings.ButtonLargeShare;
+                case MailItemStatus.Serve: case MailItemStatus.Serving: case MailItemStatus.Served: return strings.ButtonServe;
+                case MailItemStatus.Consent: case MailItemStatus.ConsentInProgress: case MailItemStatus.ConsentDone: return strings.ButtonConsent;
+                case MailItemStatus.File: case MailItemStatus.Filling: case MailItemStatus.Filed: return strings.ButtonFile;
                 default: return strings.ButtonShare;
             }
         }
