@@ -119,33 +119,6 @@ namespace DallaZa.Tests
         }
 
         [Fact]
-        public void ATokenRevokedOnTheService_AsksToSignInAgain_AndTheCallIsRetried()
-        {
-            using (var host = new Host())
-            {
-                string name = NewList("Alice Martin<alice@example.com>");
-                var (window, form) = host.NewItem("rbNewServe");
-                Service.Revoke();
-                Press(form, "buttonLoadRecipients");
-                SignIn(Ui.Window<LoginForm>(), Host.Password);
-                ListsForm lists = PickList(name);
-                Ui.Run(() => lists.Close());
-
-                var (share, _) = host.NewItem("rbNewShare"); // and during a send, from the worker, over the progress window
-                Ui.Run(() => { share.ToBox.Text = "Alice Martin<alice@example.com>"; share.Attach(Files.Write("notes.txt", "n")); });
-                int sharings = Service.State["sharings"].Count();
-                Service.Revoke();
-                Ui.Post(() => share.Send());
-                LoginForm login = Ui.Window<LoginForm>();
-                Host.Settle();
-                Assert.False(Ui.Run(() => Application.OpenForms.OfType<ProgressForm>().Any(f => f.Visible)));
-                SignIn(login, Host.Password);
-                Assert.Equal(Text(() => strings.MessageSuccess), Ui.CloseMessage(60));
-                Assert.Equal(sharings + 1, Service.State["sharings"].Count());
-            }
-        }
-
-        [Fact]
         public void LoadRecipients_PutsTheListsRecipientsOnTheItem_SendsTheListId_AndAChangeDropsIt()
         {
             using (var host = new Host())

@@ -103,10 +103,9 @@ namespace DallaZa.Tests
         public OutlookApplication App;
         public AddinModule Module;
 
-        static Host() { AddinSettings.ServiceUrl = ServiceUrl; }
-
-        public Host(int hostVersion = 16, bool signedIn = true, OutlookApplication app = null)
+        public Host(int hostVersion = 16, bool signedIn = true, OutlookApplication app = null, string serviceUrl = null)
         {
+            AddinSettings.ServiceUrl = serviceUrl ?? ServiceUrl;
             if (signedIn) SignIn(); else WebServiceClient.Logout();
             // a fresh Outlook starts with an empty queue: what an earlier test left queued is not this test's
             if (app == null) foreach (FileInfo file in Directory.CreateDirectory(Path.Combine(Utils.DefaultFolderPath, "Queue")).GetFiles()) file.Delete();

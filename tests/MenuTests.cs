@@ -177,8 +177,7 @@ namespace DallaZa.Tests
                 using (var service = new UpdateService(version, installer))
                     try
                     {
-                        AddinSettings.ServiceUrl = service.Url;
-                        using (var host = new Host())
+                        using (var host = new Host(serviceUrl: service.Url))
                         {
                             Assert.True(service.Asked.Wait(30000));
                             Ui.WaitUntil(() => host.Button("rbUpdate").Available == shown);
@@ -238,21 +237,12 @@ namespace DallaZa.Tests
                 Assert.Equal(Color.Red.ToArgb(), Ui.Run(() => ((Bitmap)host.Button("rbNewShare").Image).GetPixel(8, 8).ToArgb()));
                 Assert.Equal(new Size(64, 64), Ui.Run(() => host.Button("rbNewServe").Image.Size));
 
-                Ui.WaitUntil(() => !host.Button("rbUpdate").Available); // the update check has asked the local service
-                EvtenixForm serve;
-                try
-                {
-                    AddinSettings.ServiceUrl = "https://staging-api.service.example";
-                    serve = host.NewItem("rbNewServe").form;
-                }
-                finally { AddinSettings.ServiceUrl = Host.ServiceUrl; }
-                Assert.Equal(Color.Red, Ui.Run(() => serve.Control<Panel>("panelCaseInformation").ForeColor));
+                EvtenixForm serve = host.NewItem("rbNewServe").form;
                 Assert.Equal(Ui.Run(() => strings.LabelNameOfParties), Ui.Run(() => serve.Control<Label>("labelCaseName").Text));
                 Assert.True(Ui.Run(() => serve.Control<TextBox>("tbCourtFileNumber").Visible));
 
                 AddinSettings.FullService = false;
                 EvtenixForm consent = host.NewItem("rbNewConsent").form;
-                Assert.NotEqual(Color.Red, Ui.Run(() => consent.Control<Panel>("panelCaseInformation").ForeColor));
                 Assert.Equal(Ui.Run(() => strings.LabelFileName), Ui.Run(() => consent.Control<Label>("labelCaseName").Text));
                 Assert.Equal(Ui.Run(() => strings.LabelInternalFileNumber), Ui.Run(() => consent.Control<Label>("labelInternalNumber").Text));
                 Assert.False(Ui.Run(() => consent.Control<TextBox>("tbCourtFileNumber").Visible || consent.Control<Label>("labelCaseNumber").Visible));

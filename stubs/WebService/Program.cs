@@ -82,6 +82,7 @@ namespace Evtenix.StandIn
                 {
                     var resp = ctx.Response;
                     resp.StatusCode = reply.Status;
+                    resp.KeepAlive = false; // one connection a request: no stale pooled connection for the client to trip over
                     if (reply.Status == 422) resp.StatusDescription = "Unprocessable Entity";
                     resp.ContentType = reply.ContentType;
                     resp.ContentLength64 = reply.Body.Length;
