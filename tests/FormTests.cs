@@ -50,7 +50,7 @@ namespace DallaZa.Tests
         }
 
         /// <summary>Answers the open file dialog (Mono's own form) with the file, as a user typing its path and pressing Open.</summary>
-        static void ChooseFile(string path)
+        internal static void ChooseFile(string path)
         {
             Form dialog = Ui.WaitFor(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "DialogForm" && f.Visible));
             Ui.Run(() =>
@@ -61,7 +61,7 @@ namespace DallaZa.Tests
             });
         }
 
-        /// <summary>Opens a new item as a user does: clicked in the Evtenix folder (the reading pane shows it), then double-clicked.</summary>
+        /// <summary>A new item, opened by the add-in, also selected in the Evtenix folder (the reading pane shows it).</summary>
         static (InspectorWindow window, EvtenixForm form) OpenFromList(Host host, Action create)
         {
             int before = host.EvtenixItems.Count;

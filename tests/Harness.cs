@@ -153,18 +153,20 @@ namespace DallaZa.Tests
 
         public static List<OutlookItem> Items(MAPIFolder folder) => Ui.Run(() => Enumerable.Range(1, folder.Items.Count).Select(i => (OutlookItem)folder.Items[i]).ToList());
 
-        /// <summary>New with Evtenix > the button, then the new item opened in its inspector with the add-in's form.</summary>
+        /// <summary>New with Evtenix > the button, then the new item, which the add-in opens in its inspector with its form.</summary>
         public (InspectorWindow window, EvtenixForm form) NewItem(string field)
         {
             int before = EvtenixItems.Count;
             Click(field);
-            OutlookItem item = Ui.WaitFor(() => EvtenixItems.Count > before ? EvtenixItems.Last() : null);
-            return Open(item);
+            return Opened(Ui.WaitFor(() => EvtenixItems.Count > before ? EvtenixItems.Last() : null));
         }
 
-        public (InspectorWindow window, EvtenixForm form) Open(OutlookItem item)
+        public (InspectorWindow window, EvtenixForm form) Open(OutlookItem item) => Opened(item, Ui.Run(() => Explorer.OpenItem(item).Window));
+
+        /// <summary>The inspector showing the item, once the add-in's form is in it.</summary>
+        public (InspectorWindow window, EvtenixForm form) Opened(OutlookItem item, InspectorWindow window = null)
         {
-            InspectorWindow window = Ui.Run(() => Explorer.OpenItem(item).Window);
+            window = window ?? Ui.WaitFor(() => App.Inspectors.FirstOrDefault(i => i.CurrentItem == item)?.Window);
             EvtenixForm form = Ui.WaitFor(() => window.FormRegion.Controls.OfType<EvtenixForm>().FirstOrDefault());
             Settle();
             return (window, form);

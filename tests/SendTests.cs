@@ -59,7 +59,7 @@ namespace DallaZa.Tests
         // a new item opened; for File, once its courthouse and filing-method lists are loaded from the service
         internal static (InspectorWindow window, EvtenixForm form) Open(Host host, MailItemStatus status)
         {
-            var (window, form) = host.Open(Create(host, status));
+            var (window, form) = host.Opened(Create(host, status));
             if (status == MailItemStatus.File) Ui.WaitUntil(() => form.Control<ComboBox>("cbFilingMethod").Items.Count == 2);
             return (window, form);
         }
@@ -94,12 +94,14 @@ namespace DallaZa.Tests
                 OutlookItem item = Create(host, status);
                 Assert.Equal(status == MailItemStatus.File ? "IPM.Note.Evtenix.File" : "IPM.Note.Evtenix.Item", item.MessageClass);
                 Assert.Equal(((int)status).ToString(), OutlookUtils.GetUserProperty(item, "Evtenix-status"));
-                Assert.Equal("true", OutlookUtils.GetUserProperty(item, "Evtenix-need-to-display"));
                 Assert.Equal(Text(() => Utils.GetStatusSubject(status)), item.Subject);
                 Assert.Equal(0x103, item.Accessor.GetProperty("http://schemas.microsoft.com/mapi/proptag/0x10800003"));
 
-                var (window, form) = host.Open(item);
+                var (window, form) = host.Opened(item); // opened by the add-in, once: its mark is gone
                 Assert.Equal(visible.Split(' '), Ui.Run(() => panels.Where(p => form.Control<Control>("panel" + p).Visible).ToArray()));
+                Assert.Empty(OutlookUtils.GetUserProperty(item, "Evtenix-need-to-display") ?? "");
+                Ui.Run(() => { window.Close(); item.Move(host.App.Namespace.Drafts); item.Move(host.EvtenixFolder); });
+                Assert.Empty(Ui.Run(() => host.App.Inspectors.ToList()));
             }
         }
 
@@ -118,9 +120,11 @@ namespace DallaZa.Tests
                     form.DocumentsExpiration = 7;
                     form.EnableReplies = true;
                     window.Attach(docx);
-                    window.Attach(txt);
-                    form.Control<CheckBox>("checkBoxClearMetadata").Checked = true;
                 });
+                host.Click("rbAttach", window); // from disk: its working copy is the add-in's own
+                FormTests.ChooseFile(txt);
+                Ui.WaitUntil(() => Ui.Run(() => form.Control<AttachmentsControl>("attachmentsControl").Controls.OfType<LinkLabel>().Count()) == 2);
+                Ui.Run(() => form.Control<CheckBox>("checkBoxClearMetadata").Checked = true);
                 Ui.Post(() => window.Send());
 
                 Assert.Equal(Text(() => strings.WarningFillAllNames), Ui.CloseMessage());
@@ -142,8 +146,9 @@ namespace DallaZa.Tests
                 Assert.True((bool)sharing["enable_replies"]);
                 Assert.Equal("INT-42", (string)sharing["internal_file_number"]);
 
-                string blobName = (string)Service.State["documents"].First(d => (string)d["id"] == (string)sharing["documents"][0]["id"])["blob"];
-                using (var doc = WordprocessingDocument.Open(new MemoryStream(blob(blobName)), false))
+                Func<int, byte[]> uploaded = i => blob((string)Service.State["documents"].First(d => (string)d["id"] == (string)sharing["documents"][i]["id"])["blob"]);
+                Assert.Equal(File.ReadAllBytes(txt), uploaded(1)); // not a package: sent as it is
+                using (var doc = WordprocessingDocument.Open(new MemoryStream(uploaded(0)), false))
                 {
                     Assert.Null(doc.PackageProperties.Creator);
                     Assert.Null(doc.ExtendedFilePropertiesPart.Properties.Company);

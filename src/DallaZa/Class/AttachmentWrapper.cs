@@ -307,12 +307,20 @@ namespace DallaZa
             }
         }
 
+        // only a zip with [Content_Types].xml is opened as a package: Mono's System.IO.Packaging would turn any other file into an empty one
+        static bool isPackage(string filePath)
+        {
+            using (System.IO.Compression.ZipArchive zip = new System.IO.Compression.ZipArchive(File.OpenRead(filePath)))
+                return zip.GetEntry("[Content_Types].xml") != null;
+        }
+
         void tryClearMetadata(string filePath)
         {
             bool useWord = true;
 
             try
             {
+                if (isPackage(filePath))
                 using (DocumentFormat.OpenXml.Packaging.WordprocessingDocument mydoc = DocumentFormat.OpenXml.Packaging.WordprocessingDocument.Open(filePath, true))
                 {
                     mydoc.PackageProperties.Category = null;

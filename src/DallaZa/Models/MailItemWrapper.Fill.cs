@@ -62,7 +62,7 @@ namespace DallaZa
             {
                Attachments = JsonConvert.DeserializeObject<List<AttachmentWrapper>>(attachments);
 
-               // the upload takes the working copy whose metadata was cleared; the item keeps its path so that it is removed after success
+               // the upload takes the working copy whose metadata was cleared; it is removed after success (removeTempAttachments)
                foreach (AttachmentWrapper attachment in Attachments)
                {
                   if (File.Exists(attachment.FilePath) && Path.GetDirectoryName(attachment.FilePath) != Utils.TempFolderPath)
@@ -72,7 +72,6 @@ namespace DallaZa
                      attachment.FilePath = copyPath;
                   }
                }
-               OutlookUtils.AddUserProperty(item, "Evtenix-attachments", JsonConvert.SerializeObject(Attachments, Formatting.None));
                Attachments.ForEach(attachment => attachment.FillBytes());
             }
          }

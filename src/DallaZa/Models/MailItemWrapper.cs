@@ -182,6 +182,8 @@ namespace DallaZa
                SetState(Utils.GetCompleteStatus(Status));
                AddinManager.Log.AddMessage("  MailItemWrapper.Process SetState new complete");
 
+               removeTempAttachments();
+
                AddinManager.Log.AddMessage("  MailItemWrapper.Process removeTempAttachments complete");
 
                Utils.CurrentModule.SendMessage(WM_CHECK_ITEM_FZ, IntPtr.Zero, IntPtr.Zero);
@@ -210,6 +212,16 @@ namespace DallaZa
          }
 
          return result;
+      }
+
+      private void removeTempAttachments()
+      {
+         if (Attachments == null) return;
+
+         foreach (AttachmentWrapper attachment in Attachments)
+         {
+            if (Path.GetDirectoryName(attachment.FilePath) == Utils.TempFolderPath) Utils.RemoveFiles(attachment.FilePath);
+         }
       }
 
       public void SetState(MailItemStatus state)

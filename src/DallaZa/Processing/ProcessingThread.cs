@@ -31,7 +31,7 @@ namespace DallaZa
                if (item == null) continue;
 
                // the temporary folder is cleared at start: write the working copies back from their saved bytes, at the
-               // paths the item keeps (Evtenix-attachments), so that they are removed after success
+               // paths the queued item keeps, so that they are removed after success
                foreach (AttachmentWrapper attachment in item.Attachments.Where(a => !File.Exists(a.FilePath) && a.Bytes != null))
                   File.WriteAllBytes(attachment.FilePath, attachment.Bytes);
                lock (sync) queue.Add(item);
