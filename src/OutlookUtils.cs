@@ -484,9 +484,9 @@ namespace DallaZa
                         AddUserProperty(item, "Evtenix-deleted", "true", false, true);
                         item.GetType().InvokeMember("Delete", BindingFlags.InvokeMethod, null, item, new object[0]);
                     }
-                    catch (System.Exception)
+                    catch (System.Exception ex)
                     {
-
+                        AddinManager.Log.AddException("OutlookUtils.SetItemStatus delete original", ex);
                     }
                 }
             }
@@ -670,9 +670,9 @@ namespace DallaZa
 
                 FocusWordEditor();
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
-
+                AddinManager.Log.AddException("OutlookUtils.InsertText", ex);
             }
             finally
             {
@@ -680,6 +680,8 @@ namespace DallaZa
                 wordApp = null;
                 if (selection != null) Marshal.ReleaseComObject(selection);
                 selection = null;
+                if (range != null) Marshal.ReleaseComObject(range);
+                range = null;
             }
         }
 
@@ -1076,6 +1078,8 @@ namespace DallaZa
             {
                 if (recipientsFrom != null) Marshal.ReleaseComObject(recipientsFrom);
                 recipientsFrom = null;
+                if (recipientsTo != null) Marshal.ReleaseComObject(recipientsTo);
+                recipientsTo = null;
             }
 
 
@@ -1349,7 +1353,7 @@ namespace DallaZa
                 }
                 catch { }
 
-                if (!string.IsNullOrEmpty(categories) && categories.Contains(category.Name)) return;
+                if (!string.IsNullOrEmpty(categories) && GetAllCategories(item).Contains(category.Name)) return;
                 if (!string.IsNullOrEmpty(categories))
                 {
                     item.GetType().InvokeMember("Categories", BindingFlags.SetProperty,
@@ -1379,10 +1383,11 @@ namespace DallaZa
         public static void RemoveProcessedCategory(string entryID)
         {
             object item = null;
+            NameSpace mapi = null;
 
             try
             {
-                NameSpace mapi = OutlookApp.Session;
+                mapi = OutlookApp.Session;
                 item = mapi.GetItemFromID(entryID);
 
                 if (item == null) return;
@@ -1399,6 +1404,8 @@ namespace DallaZa
             {
                 if (item != null) Marshal.ReleaseComObject(item);
                 item = null;
+                if (mapi != null) Marshal.ReleaseComObject(mapi);
+                mapi = null;
             }
         }
 

@@ -181,11 +181,21 @@ namespace DallaZa.Tests
                 Send(window);
                 Assert.Equal(new[] { "1234", "9999" }, Service.State["servings"].Last["recipients"].Select(r => (string)r["pin"]));
 
+                string other = NewList("Carl Roy<carl@example.com>");
                 var (window2, form2) = host.NewItem("rbNewServe");
                 Press(form2, "buttonLoadRecipients");
                 ListsForm lists = PickList(name);
-                Ui.Run(() => { lists.Control<ListView>("listViewRecipients").Items[1].Selected = true; lists.Control<Button>("buttonRemoveRecipient").PerformClick(); });
-                Ui.WaitUntil(() => Ui.Run(() => lists.Control<ListView>("listViewRecipients").Items.Count) == 1);
+                ListBox box = lists.Control<ListBox>("listBoxLists");
+                Func<string, string[]> shown = list => Ui.Run(() => box.Items.Cast<RecipientListResult>().Single(l => l.name == list).recipients.Select(r => r.full_name).ToArray());
+                Ui.Run(() =>
+                {
+                    lists.Control<ListView>("listViewRecipients").Items[1].Selected = true;
+                    lists.Control<Button>("buttonRemoveRecipient").PerformClick();
+                    box.SelectedItem = box.Items.Cast<RecipientListResult>().Single(l => l.name == other); // another list, before the service answers
+                });
+                Ui.WaitUntil(() => shown(name).Length == 1);
+                Assert.Equal(new[] { "Carl Roy" }, shown(other));
+                Assert.Equal(other, Ui.Run(() => ((RecipientListResult)box.SelectedItem).name));
                 Assert.Equal(new[] { "Alice Martin" }, Service.State["recipient_lists"].Single(l => (string)l["name"] == name)["recipients"].Select(r => (string)r["full_name"]));
                 Ui.Run(() => lists.Close());
             }

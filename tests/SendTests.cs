@@ -17,17 +17,19 @@ namespace DallaZa.Tests
 {
     public class SendTests
     {
-        static string docxWithMetadata()
+        // a comment and a tracked insertion of three runs; with its docProps/app.xml (the company) or without it, as some tools write it
+        static string docxWithMetadata(string name = "brief.docx", bool company = true)
         {
-            string path = Files.Write("brief.docx", "");
+            string path = Files.Write(name, "");
             using (var doc = WordprocessingDocument.Create(path, DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
             {
                 var main = doc.AddMainDocumentPart();
                 main.Document = new Document(new Body(new Paragraph(
                     new CommentRangeStart { Id = "1" }, new Run(new Text("Confidential brief")), new CommentRangeEnd { Id = "1" },
-                    new Run(new CommentReference { Id = "1" }))));
+                    new Run(new CommentReference { Id = "1" }),
+                    new InsertedRun(new Run(new Text(" one")), new Run(new Text(" two")), new Run(new Text(" three"))) { Id = "2", Author = "Me" })));
                 main.AddNewPart<WordprocessingCommentsPart>().Comments = new Comments(new Comment(new Paragraph(new Run(new Text("internal remark")))) { Id = "1", Author = "Me" });
-                doc.AddExtendedFilePropertiesPart().Properties = new DocumentFormat.OpenXml.ExtendedProperties.Properties(new DocumentFormat.OpenXml.ExtendedProperties.Company("Cabinet Secret"));
+                if (company) doc.AddExtendedFilePropertiesPart().Properties = new DocumentFormat.OpenXml.ExtendedProperties.Properties(new DocumentFormat.OpenXml.ExtendedProperties.Company("Cabinet Secret"));
                 doc.PackageProperties.Creator = "Jean Auteur";
             }
             return path;
@@ -112,7 +114,7 @@ namespace DallaZa.Tests
             {
                 int sharings = Service.State["sharings"].Count();
                 var (window, form) = host.NewItem("rbNewShare");
-                string docx = docxWithMetadata(), txt = Files.Write("notes.txt", "hello");
+                string docx = docxWithMetadata(), memo = docxWithMetadata("memo.docx", company: false), txt = Files.Write("notes.txt", "hello");
                 Ui.Run(() =>
                 {
                     window.ToBox.Text = "Alice Martin<alice@example.com>; bob@example.com";
@@ -120,10 +122,11 @@ namespace DallaZa.Tests
                     form.DocumentsExpiration = 7;
                     form.EnableReplies = true;
                     window.Attach(docx);
+                    window.Attach(memo);
                 });
                 host.Click("rbAttach", window); // from disk: its working copy is the add-in's own
                 FormTests.ChooseFile(txt);
-                Ui.WaitUntil(() => Ui.Run(() => form.Control<AttachmentsControl>("attachmentsControl").Controls.OfType<LinkLabel>().Count()) == 2);
+                Ui.WaitUntil(() => Ui.Run(() => form.Control<AttachmentsControl>("attachmentsControl").Controls.OfType<LinkLabel>().Count()) == 3);
                 Ui.Run(() => form.Control<CheckBox>("checkBoxClearMetadata").Checked = true);
                 Ui.Post(() => window.Send());
 
@@ -141,19 +144,22 @@ namespace DallaZa.Tests
                 JToken sharing = Service.State["sharings"].Last;
                 Assert.Equal(sharings + 1, Service.State["sharings"].Count());
                 Assert.Equal(new[] { "Alice Martin", "Bob Roy" }, sharing["recipients"].Select(r => (string)r["full_name"]));
-                Assert.Equal(new[] { "brief.docx", "notes.txt" }, sharing["documents"].Select(d => (string)d["file_name"]));
+                Assert.Equal(new[] { "brief.docx", "memo.docx", "notes.txt" }, sharing["documents"].Select(d => (string)d["file_name"]));
                 Assert.Equal(7, (int)sharing["documents_expiration"]);
                 Assert.True((bool)sharing["enable_replies"]);
                 Assert.Equal("INT-42", (string)sharing["internal_file_number"]);
 
                 Func<int, byte[]> uploaded = i => blob((string)Service.State["documents"].First(d => (string)d["id"] == (string)sharing["documents"][i]["id"])["blob"]);
-                Assert.Equal(File.ReadAllBytes(txt), uploaded(1)); // not a package: sent as it is
-                using (var doc = WordprocessingDocument.Open(new MemoryStream(uploaded(0)), false))
-                {
-                    Assert.Null(doc.PackageProperties.Creator);
-                    Assert.Null(doc.ExtendedFilePropertiesPart.Properties.Company);
-                    Assert.Empty(doc.MainDocumentPart.WordprocessingCommentsPart.Comments.Elements<Comment>());
-                }
+                Assert.Equal(File.ReadAllBytes(txt), uploaded(2)); // not a package: sent as it is
+                for (int i = 0; i < 2; i++)
+                    using (var doc = WordprocessingDocument.Open(new MemoryStream(uploaded(i)), false))
+                    {
+                        Assert.Null(doc.PackageProperties.Creator);
+                        Assert.Null(doc.ExtendedFilePropertiesPart?.Properties.Company);
+                        Assert.Empty(doc.MainDocumentPart.WordprocessingCommentsPart.Comments.Elements<Comment>());
+                        Assert.Empty(doc.MainDocumentPart.Document.Body.Descendants<InsertedRun>()); // accepted, its runs in their order
+                        Assert.Equal("Confidential brief one two three", doc.MainDocumentPart.Document.Body.InnerText);
+                    }
 
                 Assert.Equal(MailItemStatus.Shared, OutlookUtils.GetItemStatus(Record(host, sharing)));
                 Assert.Empty(Host.Items(host.App.Session.GetDefaultFolder(Microsoft.Office.Interop.Outlook.OlDefaultFolders.olFolderDeletedItems)));
@@ -307,6 +313,17 @@ namespace DallaZa.Tests
                 });
                 Assert.Equal(sharings, Service.State["sharings"].Count());
                 Assert.Equal(2, Directory.GetFiles(queueFolder).Length);
+                // a third queued item whose working copy cannot be written back (its folder is gone), read first
+                string broken;
+                string[] queued = Directory.GetFiles(queueFolder);
+                do
+                {
+                    foreach (string file in Directory.GetFiles(queueFolder).Except(queued)) File.Delete(file);
+                    var item = new MailItemWrapper { EntryID = Guid.NewGuid().ToString("N"), Status = MailItemStatus.Share };
+                    item.Attachments.Add(new AttachmentWrapper("old.txt", Path.Combine(queueFolder, "gone", "old.txt"), 0, false, false) { Bytes = new byte[] { 1 } });
+                    item.SaveToFolder(queueFolder);
+                    broken = Path.Combine(queueFolder, item.EntryID + ".json");
+                } while (Directory.GetFiles(queueFolder)[0] != broken);
 
                 host = new Host(app: host.App);
                 Assert.Equal(Success, Ui.CloseMessage(120));
@@ -314,7 +331,7 @@ namespace DallaZa.Tests
                 var sent = Service.State["sharings"].Skip(sharings).ToList();
                 Assert.Equal(new[] { "Alice Martin", "Bob Roy" }, sent.Select(s => (string)s["recipients"][0]["full_name"]).OrderBy(n => n));
                 Assert.All(sent, sharing => Assert.Equal(MailItemStatus.Shared, OutlookUtils.GetItemStatus(Record(host, sharing))));
-                Assert.Empty(Directory.GetFiles(queueFolder));
+                Assert.Equal(new[] { broken }, Directory.GetFiles(queueFolder)); // kept for the next start
                 Assert.Empty(Directory.GetFiles(Utils.TempFolderPath));
             }
             finally

@@ -91,10 +91,17 @@ namespace DallaZa.WebService
                     }
                     catch(Exception ex)
                     {
+                        throw; // logged below as what it is: the service could not be reached
 					}
-					reqStream.Write(data, 0, data.Length);
-                    reqStream.Flush();
-                    reqStream.Close();
+                    try
+                    {
+                        reqStream.Write(data, 0, data.Length);
+                        reqStream.Flush();
+                    }
+                    finally
+                    {
+                        reqStream.Close();
+                    }
                 }
                 return ret;
             }
@@ -147,7 +154,8 @@ namespace DallaZa.WebService
                 }
 
                 Stream respStream = response.GetResponseStream();
-                StreamReader streamReader = new StreamReader(respStream, Encoding.GetEncoding(response.CharacterSet));
+                // JSON without a charset is UTF-8 (the runtime would report Latin-1)
+                StreamReader streamReader = new StreamReader(respStream, (response.ContentType ?? string.Empty).ToLowerInvariant().Contains("charset=") ? Encoding.GetEncoding(response.CharacterSet) : Encoding.UTF8);
                 string ret = streamReader.ReadToEnd();
                 streamReader.Close();
                 respStream.Flush();
@@ -181,6 +189,7 @@ namespace DallaZa.WebService
             }
             catch(Exception ex)
             {
+                (ex as WebException)?.Response?.Close();
                 AddinManager.Log.AddException("WebServiceClient.DownloadString", ex);
             }
             return null;
@@ -209,7 +218,7 @@ namespace DallaZa.WebService
         {
             authResult = null;
             AddinSettings.LastAuthResult = authResult;
-            LoginForm loginForm = new LoginForm();
+            using LoginForm loginForm = new LoginForm();
             DialogResult diagres = loginForm.ShowDialog();
 
             if (diagres == DialogResult.OK)
@@ -319,6 +328,7 @@ namespace DallaZa.WebService
             }
             catch(Exception ex)
             {
+                (ex as WebException)?.Response?.Close();
                 AddinManager.Log.AddException("WebServiceClient.Authenticate", ex);
             }
 
@@ -392,6 +402,7 @@ namespace DallaZa.WebService
             {
                 if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
+                    wex.Response.Close();
                     if (TryLogin())
                     {
                         return GetRecipientsLists();
@@ -402,6 +413,7 @@ namespace DallaZa.WebService
                     }
                 }
 
+                wex.Response?.Close();
                 AddinManager.Log.AddException("WebServiceClient.GetRecipientsLists web", wex);
             }
             catch(Exception ex)
@@ -486,6 +498,7 @@ namespace DallaZa.WebService
             {
                 if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
+                    wex.Response.Close();
                     if (TryLogin())
                     {
                         return SetRecipientsList(listParams);
@@ -496,6 +509,7 @@ namespace DallaZa.WebService
                     }
                 }
 
+                wex.Response?.Close();
                 AddinManager.Log.AddException("WebServiceClient.SetRecipientsList web", wex);
             }
             catch (Exception ex)
@@ -540,6 +554,7 @@ namespace DallaZa.WebService
             {
                 if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
+                    wex.Response.Close();
                     if (TryLogin())
                     {
                         return UpdateRecipientsList(id, listParams);
@@ -550,6 +565,7 @@ namespace DallaZa.WebService
                     }
                 }
 
+                wex.Response?.Close();
                 AddinManager.Log.AddException("WebServiceClient.UpdateRecipientsList web ex", wex);
             }
             catch (Exception ex)
@@ -623,6 +639,7 @@ namespace DallaZa.WebService
             {
                 if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
+                    wex.Response.Close();
                     if (TryLogin())
                     {
                         return GetCollaborators();
@@ -633,6 +650,7 @@ namespace DallaZa.WebService
                     }
                 }
 
+                wex.Response?.Close();
                 AddinManager.Log.AddException("WebServiceClient.GetCollaborators web", wex);
             }
             catch (Exception ex)
@@ -714,6 +732,7 @@ namespace DallaZa.WebService
             {
                 if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
+                    wex.Response.Close();
                     if (TryLogin())
                     {
                         return PostDocument(attachment);
@@ -724,6 +743,7 @@ namespace DallaZa.WebService
                     }
                 }
 
+                wex.Response?.Close();
                 AddinManager.Log.AddException("WebServiceClient.PostDocument web ex", wex);
             }
             catch (Exception ex)
@@ -772,6 +792,7 @@ namespace DallaZa.WebService
             {
                 if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
+                    wex.Response.Close();
                     if (TryLogin())
                     {
                         return Share(sharingsParams);
@@ -790,6 +811,7 @@ namespace DallaZa.WebService
                     }
                 }
 
+                wex.Response?.Close();
                 AddinManager.Log.AddException("WebServiceClient.Share web", wex);
             }
             catch (Exception ex)
@@ -838,6 +860,7 @@ namespace DallaZa.WebService
             {
                 if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
+                    wex.Response.Close();
                     if (TryLogin())
                     {
                         return Serve(servingsParams);
@@ -856,6 +879,7 @@ namespace DallaZa.WebService
                     }
                 }
 
+                wex.Response?.Close();
                 AddinManager.Log.AddException("WebServiceClient.Serve web ex", wex);
             }
             catch (Exception ex)
@@ -904,6 +928,7 @@ namespace DallaZa.WebService
             {
                 if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
+                    wex.Response.Close();
                     if (TryLogin())
                     {
                         return Consent(consentRequestsParams);
@@ -922,6 +947,7 @@ namespace DallaZa.WebService
                     }
                 }
 
+                wex.Response?.Close();
                 AddinManager.Log.AddException("WebServiceClient.Consent web ex", wex);
             }
             catch (Exception ex)
@@ -970,6 +996,7 @@ namespace DallaZa.WebService
             {
                 if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
+                    wex.Response.Close();
                     if (TryLogin())
                     {
                         return File(filingsParams);
@@ -988,6 +1015,7 @@ namespace DallaZa.WebService
                     }
                 }
 
+                wex.Response?.Close();
                 AddinManager.Log.AddException("WebServiceClient.File web", wex);
             }
             catch (Exception ex)
@@ -1031,6 +1059,7 @@ namespace DallaZa.WebService
             {
                 if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
+                    wex.Response.Close();
                     if (TryLogin())
                     {
                         return GetCourthouses();
@@ -1041,6 +1070,7 @@ namespace DallaZa.WebService
                     }
                 }
 
+                wex.Response?.Close();
                 AddinManager.Log.AddException("WebServiceClient.GetCourthouses web", wex);
             }
             catch (Exception ex)
@@ -1114,6 +1144,7 @@ namespace DallaZa.WebService
             {
                 if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
+                    wex.Response.Close();
                     if (TryLogin())
                     {
                         return GetFilingMethods();
@@ -1124,6 +1155,7 @@ namespace DallaZa.WebService
                     }
                 }
 
+                wex.Response?.Close();
                 AddinManager.Log.AddException("WebServiceClient.GetFilingMethods web", wex);
             }
             catch (Exception ex)
@@ -1221,6 +1253,7 @@ namespace DallaZa.WebService
             {
                 if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
+                    wex.Response.Close();
                     if (TryLogin())
                     {
                         return PostDocumentWithAzure(attachment);
@@ -1231,6 +1264,7 @@ namespace DallaZa.WebService
                     }
                 }
 
+                wex.Response?.Close();
                 AddinManager.Log.AddException("WebServiceClient.PostDocumentWithAzure web ex", wex);
             }
             catch (Exception ex)
@@ -1285,6 +1319,7 @@ namespace DallaZa.WebService
             {
                 if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
+                    wex.Response.Close();
                     if (TryLogin())
                     {
                         return GetAzureSignedUri(clientID, attachment);
@@ -1295,6 +1330,7 @@ namespace DallaZa.WebService
                     }
                 }
 
+                wex.Response?.Close();
                 AddinManager.Log.AddException("WebServiceClient.GetAzureSignedUri web ex", wex);
             }
             catch (Exception ex)

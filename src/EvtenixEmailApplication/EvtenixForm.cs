@@ -1098,7 +1098,7 @@ namespace DallaZa
 
         private void loadRecipients()
         {
-            ListsForm listsForm = new ListsForm();
+            using ListsForm listsForm = new ListsForm();
             if (listsForm.ShowDialog() != DialogResult.OK)
                 return;
             object comObject = null;
@@ -1153,7 +1153,7 @@ namespace DallaZa
                     Messages.ShowWarning(strings.WarningNoRecipients);
                     return false;
                 }
-                RecipientsForm form = new RecipientsForm();
+                using RecipientsForm form = new RecipientsForm();
                 form.PIN = PIN;
                 form.Recipients = OutlookUtils.GetAllRecipients(recipients, RecipientPINs);
                 form.FocusPIN = focusPIN;
@@ -1166,7 +1166,7 @@ namespace DallaZa
                 {
                     OutlookUtils.AddRecipient(recipients, recipient.Address, recipient.Name);
                     if (!string.IsNullOrEmpty(recipient.PIN))
-                        RecipientPINs.Add(recipient.Address, recipient.PIN);
+                        RecipientPINs[recipient.Address] = recipient.PIN; // one PIN an address: the same address twice is no error
                 }
                 PIN = form.PIN;
                 if (!string.IsNullOrEmpty(PIN))
@@ -1211,7 +1211,7 @@ namespace DallaZa
 
         void addCollaborators()
         {
-            CollaboratorsForm form = new CollaboratorsForm();
+            using CollaboratorsForm form = new CollaboratorsForm();
             form.SelectedCollaborators = this.Collaborators;
             if (form.ShowDialog() != DialogResult.OK)
                 return;
@@ -1239,10 +1239,20 @@ namespace DallaZa
             {
                 Dictionary<string, string> dictionary = new Dictionary<string, string>();
                 foreach (var item in files)
+                {
+                    if (dictionary.ContainsKey(System.IO.Path.GetFileName(item))) // a second file of that name goes in the next group
+                    {
+                        addAttachments(dictionary);
+                        dictionary = new Dictionary<string, string>();
+                    }
                     dictionary.Add(System.IO.Path.GetFileName(item), item);
+                }
                 addAttachments(dictionary);
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                AddinManager.Log.AddException("EvtenixForm.AddAttachments", ex);
+            }
         }
 
         private void addAttachments(Dictionary<string, string> files)
@@ -1373,7 +1383,7 @@ namespace DallaZa
                     Messages.ShowWarning(strings.WarningNoAttachments);
                     return;
                 }
-                AttachmentsForm form = new AttachmentsForm(attachments);
+                using AttachmentsForm form = new AttachmentsForm(attachments);
                 if (form.ShowDialog() != DialogResult.OK)
                     return;
                 this.attachments = form.Attachments;

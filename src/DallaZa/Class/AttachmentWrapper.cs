@@ -203,11 +203,6 @@ namespace DallaZa
                 document.GetType().InvokeMember("Close",
                     System.Reflection.BindingFlags.InvokeMethod,
                     null, document, new object[] { Microsoft.Office.Interop.Word.WdSaveOptions.wdSaveChanges });
-
-                if (closeApplicationOnFinish)
-                    application.GetType().InvokeMember("Quit",
-                        System.Reflection.BindingFlags.InvokeMethod,
-                        null, application, new object[] { });
             }
             catch (Exception ex)
             {
@@ -215,6 +210,19 @@ namespace DallaZa
             }
             finally
             {
+                // the Word started here is quit however the clearing ended
+                try
+                {
+                    if (closeApplicationOnFinish && application != null)
+                        application.GetType().InvokeMember("Quit",
+                            System.Reflection.BindingFlags.InvokeMethod,
+                            null, application, new object[] { });
+                }
+                catch (Exception ex)
+                {
+                    AddinManager.Log.AddException("AddinManager.tryClearWithWord quit", ex);
+                }
+
                 if (application != null)
                     Marshal.ReleaseComObject(application);
                 application = null;
@@ -251,12 +259,13 @@ namespace DallaZa
 
                 foreach (var element in elementsToFix)
                 {
+                    DocumentFormat.OpenXml.OpenXmlElement lastCopy = element;
                     foreach (var child in element.Elements<DocumentFormat.OpenXml.Wordprocessing.Run>())
                     {
                         if (child == element.FirstChild)
-                            element.InsertAfterSelf(new DocumentFormat.OpenXml.Wordprocessing.Run(child.OuterXml));
+                            lastCopy = element.InsertAfterSelf(new DocumentFormat.OpenXml.Wordprocessing.Run(child.OuterXml));
                         else
-                            element.NextSibling().InsertAfterSelf(new DocumentFormat.OpenXml.Wordprocessing.Run(child.OuterXml));
+                            lastCopy = lastCopy.InsertAfterSelf(new DocumentFormat.OpenXml.Wordprocessing.Run(child.OuterXml));
                     }
 
                     element.RemoveAttribute("rsidR", "http://schemas.openxmlformats.org/wordprocessingml/2006/main");
@@ -340,8 +349,11 @@ namespace DallaZa
                     mydoc.PackageProperties.Title = null;
                     mydoc.PackageProperties.Version = null;
 
-                    mydoc.ExtendedFilePropertiesPart.Properties.Company = null;
-                    mydoc.ExtendedFilePropertiesPart.Properties.Manager = null;
+                    if (mydoc.ExtendedFilePropertiesPart != null) // a document without docProps/app.xml still has its revisions and comments cleared
+                    {
+                        mydoc.ExtendedFilePropertiesPart.Properties.Company = null;
+                        mydoc.ExtendedFilePropertiesPart.Properties.Manager = null;
+                    }
 
                     acceptAllRevisions(mydoc);
                     removeAllComments(mydoc);
@@ -496,7 +508,7 @@ namespace DallaZa
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (this.FileName ?? string.Empty).GetHashCode() ^ this.Index;
         }
 
         public string GetContentType()

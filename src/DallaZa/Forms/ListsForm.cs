@@ -10,6 +10,7 @@ namespace DallaZa
     public class ListsForm : Form
     {
         private RecipientResult removedRecipient = null;
+        private RecipientListResult updatedList = null;
 
         public RecipientListResult SelectedList { get; private set; }
 
@@ -102,10 +103,11 @@ namespace DallaZa
 
         private void listUpdated(CompleteEventArgs e)
         {
-            RecipientListResult old = listBoxLists.SelectedItem as RecipientListResult;
+            RecipientListResult old = updatedList; // the list the removal was sent for, whichever is selected now
             RecipientsListResult res = e.Result as RecipientsListResult;
             RecipientResult removed = removedRecipient;
             removedRecipient = null;
+            updatedList = null;
             if (res == null || res.recipient_list == null || res.recipient_list.errors != null || old == null)
             {
                 labelStatus.Text = string.Empty;
@@ -117,7 +119,7 @@ namespace DallaZa
             if (updated.recipients == null && old.recipients != null)
                 updated.recipients = old.recipients.Where(r => r != removed).ToArray();
             int index = listBoxLists.SelectedIndex;
-            listBoxLists.Items[index] = updated;
+            listBoxLists.Items[listBoxLists.Items.IndexOf(old)] = updated;
             listBoxLists.SelectedIndex = index;
             labelStatus.Text = string.Empty;
             showRecipients();
@@ -170,6 +172,7 @@ namespace DallaZa
                 listParams.recipient_list.name = list.name;
                 listParams.recipient_list.recipients.Add(new RecipientParams(recipient.email, recipient.full_name, recipient.id, true));
                 removedRecipient = recipient;
+                updatedList = list;
                 updateButtons();
                 labelStatus.Text = strings.InfoLoading;
                 WebServiceClient.UpdateRecipientsListAsync(list.id, listParams);
@@ -178,7 +181,10 @@ namespace DallaZa
             {
                 AddinManager.Log.AddException("ListsForm.buttonRemoveRecipient_Click", ex);
                 removedRecipient = null;
+                updatedList = null;
+                labelStatus.Text = string.Empty;
                 updateButtons();
+                Messages.ShowWarning(strings.ErrorUpdateList);
             }
         }
 

@@ -38,7 +38,7 @@ namespace DallaZa
             RegistryKey regKey = null;
             try
             {
-                Registry.CurrentUser.OpenSubKey(registryKeyPath, true);
+                regKey = Registry.CurrentUser.OpenSubKey(registryKeyPath, true);
                 if (regKey == null)
                     regKey = Registry.CurrentUser.CreateSubKey(registryKeyPath);
 

@@ -9,7 +9,8 @@ using System.Threading;
 
 namespace DallaZa
 {
-    // Asks the service for the latest add-in ({"version":"1.2.3.4","url":"..."}) and installs it on demand.
+    // Asks the service for the latest add-in ({"version":"1.2.3.4","url":"..."}) and installs it on demand; only an
+    // installer at the service's own address (scheme, host and port of AddinSettings.ServiceUrl) is offered.
     public static class Updater
     {
         private const int WM_SHOW_UPDATE_BUTTON = 1117;
@@ -35,7 +36,8 @@ namespace DallaZa
                 string json = WebServiceClient.DownloadString(AddinSettings.ServiceUrl + urls.UpdatesUrl);
                 UpdateInfo info = string.IsNullOrEmpty(json) ? null : JsonConvert.DeserializeObject<UpdateInfo>(json);
                 bool newer = info != null && !string.IsNullOrEmpty(info.url) && !string.IsNullOrEmpty(info.version)
-                    && new Version(info.version) > Assembly.GetExecutingAssembly().GetName().Version;
+                    && new Version(info.version) > Assembly.GetExecutingAssembly().GetName().Version
+                    && Uri.Compare(new Uri(info.url), new Uri(AddinSettings.ServiceUrl), UriComponents.SchemeAndServer, UriFormat.Unescaped, StringComparison.OrdinalIgnoreCase) == 0;
                 offered = newer ? info : null;
                 Utils.CurrentModule.SendMessage(newer ? WM_SHOW_UPDATE_BUTTON : WM_HIDE_UPDATE_BUTTON);
             }

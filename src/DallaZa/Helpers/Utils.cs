@@ -290,9 +290,9 @@ namespace DallaZa
         {
             switch (status)
             {
-                case MailItemStatus.Serve: return AddinSettings.Notification32;
-                case MailItemStatus.Consent: return AddinSettings.Consent32;
-                case MailItemStatus.File: return AddinSettings.File32;
+                case MailItemStatus.Serve: case MailItemStatus.Serving: case MailItemStatus.Served: return AddinSettings.Notification32;
+                case MailItemStatus.Consent: case MailItemStatus.ConsentInProgress: case MailItemStatus.ConsentDone: return AddinSettings.Consent32;
+                case MailItemStatus.File: case MailItemStatus.Filling: case MailItemStatus.Filed: return AddinSettings.File32;
                 default: return AddinSettings.Share32;
             }
         }

@@ -78,6 +78,7 @@ namespace DallaZa
          catch (Exception ex)
          {
             AddinManager.Log.AddException("MailItemWrapper.fill", ex);
+            throw; // a wrapper with part of the item is not sent: the caller gives the item back to the user
          }
       }
    }

@@ -66,7 +66,7 @@ namespace DallaZa
 
       public override int GetHashCode()
       {
-         return base.GetHashCode();
+         return (Name ?? String.Empty).GetHashCode() ^ (Address ?? String.Empty).GetHashCode();
       }
 
       public override bool Equals(object obj)

@@ -68,6 +68,11 @@ namespace DallaZa
          catch (System.Exception ex)
          {
             Log.AddException("AddinManager.ProcessCurrentItem", ex);
+            if (OutlookUtils.IsAlreadyProcessed(item)) // marked above but never queued: editable again, and the user is told
+            {
+               OutlookUtils.RemoveProcessedState((string)item.GetType().InvokeMember("EntryID", System.Reflection.BindingFlags.GetProperty, null, item, null));
+               Messages.ShowWarning(strings.ErrorCantUploadAttachments);
+            }
          }
          finally
          {

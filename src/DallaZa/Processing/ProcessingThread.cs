@@ -27,14 +27,21 @@ namespace DallaZa
          {
             foreach (string filePath in Directory.GetFiles(QueueFolderPath, "*.json"))
             {
-               MailItemWrapper item = MailItemWrapper.Load(filePath);
-               if (item == null) continue;
+               try
+               {
+                  MailItemWrapper item = MailItemWrapper.Load(filePath);
+                  if (item == null) continue;
 
-               // the temporary folder is cleared at start: write the working copies back from their saved bytes, at the
-               // paths the queued item keeps, so that they are removed after success
-               foreach (AttachmentWrapper attachment in item.Attachments.Where(a => !File.Exists(a.FilePath) && a.Bytes != null))
-                  File.WriteAllBytes(attachment.FilePath, attachment.Bytes);
-               lock (sync) queue.Add(item);
+                  // the temporary folder is cleared at start: write the working copies back from their saved bytes, at the
+                  // paths the queued item keeps, so that they are removed after success
+                  foreach (AttachmentWrapper attachment in item.Attachments.Where(a => !File.Exists(a.FilePath) && a.Bytes != null))
+                     File.WriteAllBytes(attachment.FilePath, attachment.Bytes);
+                  lock (sync) queue.Add(item);
+               }
+               catch (Exception ex) // that item stays in the folder; the others are still sent
+               {
+                  AddinManager.Log.AddException("ProcessingThread.Init " + filePath, ex);
+               }
             }
          }
          catch (Exception ex)
@@ -58,20 +65,30 @@ namespace DallaZa
          {
             while (true)
             {
+               MailItemWrapper item; // current is shared with a cancel on the UI thread: the worker keeps its own reference
                lock (sync)
                {
                   current = queue.FirstOrDefault();
                   if (current != null) queue.RemoveAt(0);
+                  item = current;
                }
-               if (current == null)
+               if (item == null)
                {
                   signal.WaitOne();
                   continue;
                }
-               Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(AddinSettings.Language); // the menu may have switched it
-               current.Process();
-               Utils.RemoveFiles(Path.Combine(QueueFolderPath, current.EntryID + ".json"));
-               lock (sync) current = null;
+               try
+               {
+                  Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(AddinSettings.Language); // the menu may have switched it
+                  item.Process();
+                  lock (sync) current = null; // sent: a cancel from now on no longer takes it back
+                  Utils.RemoveFiles(Path.Combine(QueueFolderPath, item.EntryID + ".json"));
+               }
+               catch (Exception ex) when (!(ex is ThreadAbortException)) // one item's failure does not stop the items queued after it
+               {
+                  AddinManager.Log.AddException("ProcessingThread.run", ex);
+                  lock (sync) current = null;
+               }
             }
          }
          catch (ThreadAbortException) { }

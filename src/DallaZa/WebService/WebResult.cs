@@ -164,7 +164,7 @@ namespace DallaZa.WebService
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return id == null ? 0 : id.GetHashCode();
         }
     }
 
@@ -351,7 +351,7 @@ namespace DallaZa.WebService
         public object pickup_street_address { get; set; }
         public object instructions { get; set; }
         public CourthouseResult courthouse { get; set; }
-        public FilingMethodsResult filing_method { get; set; }
+        public FilingMethodResult filing_method { get; set; }
         public object errors { get; set; }
 
         public object created_at { get; set; }
@@ -396,7 +396,7 @@ namespace DallaZa.WebService
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return id == null ? 0 : id.GetHashCode();
         }
     }
 
@@ -434,7 +434,7 @@ namespace DallaZa.WebService
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return id == null ? 0 : id.GetHashCode();
         }
     }
 

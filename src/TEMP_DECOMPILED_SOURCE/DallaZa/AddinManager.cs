@@ -30,7 +30,7 @@ namespace DallaZa
 				updateLogoutButton(true);
 				return true;
 			}
-			LoginForm loginForm = new LoginForm();
+			using LoginForm loginForm = new LoginForm();
 			if (loginForm.ShowDialog() == global::System.Windows.Forms.DialogResult.OK)
 			{
 				updateLogoutButton(true);
@@ -488,8 +488,9 @@ namespace DallaZa
 					item.GetType().InvokeMember("Move", global::System.Reflection.BindingFlags.InvokeMethod, null, item, new object[] { evtenixFolder });
 					Log.AddMessage("   AddinManger.Login Move");
 				}
-				catch (global::System.Exception)
+				catch (global::System.Exception ex)
 				{
+					Log.AddException("AddinManager.NewItem Move", ex);
 				}
 			}
 			catch (global::System.Exception ex)
@@ -639,6 +640,15 @@ namespace DallaZa
 					if (form != null && form is EvtenixForm)
 					{
 						(form as EvtenixForm).UpdateControls();
+					}
+				}
+				count = Utils.CurrentModule.olFormInspectorFileItem.FormInstanceCount;
+				for (int k = 0; k < count; k++)
+				{
+					global::AddinExpress.OL.ADXOlForm form3 = Utils.CurrentModule.olFormInspectorFileItem.FormInstances(k);
+					if (form3 != null && form3 is EvtenixForm)
+					{
+						(form3 as EvtenixForm).UpdateControls();
 					}
 				}
 				count = Utils.CurrentModule.olFormReadingPaneItem.FormInstanceCount;
