@@ -400,9 +400,9 @@ namespace DallaZa.WebService
             }
             catch (System.Net.WebException wex)
             {
+                wex.Response?.Close(); // the error response, read by nobody, gives its connection back
                 if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
-                    wex.Response.Close();
                     if (TryLogin())
                     {
                         return GetRecipientsLists();
@@ -413,7 +413,6 @@ namespace DallaZa.WebService
                     }
                 }
 
-                wex.Response?.Close();
                 AddinManager.Log.AddException("WebServiceClient.GetRecipientsLists web", wex);
             }
             catch(Exception ex)
@@ -496,9 +495,9 @@ namespace DallaZa.WebService
             }
             catch (System.Net.WebException wex)
             {
+                wex.Response?.Close(); // the error response, read by nobody, gives its connection back
                 if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
-                    wex.Response.Close();
                     if (TryLogin())
                     {
                         return SetRecipientsList(listParams);
@@ -509,7 +508,6 @@ namespace DallaZa.WebService
                     }
                 }
 
-                wex.Response?.Close();
                 AddinManager.Log.AddException("WebServiceClient.SetRecipientsList web", wex);
             }
             catch (Exception ex)
@@ -552,9 +550,9 @@ namespace DallaZa.WebService
             }
             catch (System.Net.WebException wex)
             {
+                wex.Response?.Close(); // the error response, read by nobody, gives its connection back
                 if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
-                    wex.Response.Close();
                     if (TryLogin())
                     {
                         return UpdateRecipientsList(id, listParams);
@@ -565,7 +563,6 @@ namespace DallaZa.WebService
                     }
                 }
 
-                wex.Response?.Close();
                 AddinManager.Log.AddException("WebServiceClient.UpdateRecipientsList web ex", wex);
             }
             catch (Exception ex)
@@ -637,9 +634,9 @@ namespace DallaZa.WebService
             }
             catch (System.Net.WebException wex)
             {
+                wex.Response?.Close(); // the error response, read by nobody, gives its connection back
                 if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
-                    wex.Response.Close();
                     if (TryLogin())
                     {
                         return GetCollaborators();
@@ -650,7 +647,6 @@ namespace DallaZa.WebService
                     }
                 }
 
-                wex.Response?.Close();
                 AddinManager.Log.AddException("WebServiceClient.GetCollaborators web", wex);
             }
             catch (Exception ex)
@@ -730,9 +726,9 @@ namespace DallaZa.WebService
             }
             catch (System.Net.WebException wex)
             {
+                wex.Response?.Close(); // the error response, read by nobody, gives its connection back
                 if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
-                    wex.Response.Close();
                     if (TryLogin())
                     {
                         return PostDocument(attachment);
@@ -743,7 +739,6 @@ namespace DallaZa.WebService
                     }
                 }
 
-                wex.Response?.Close();
                 AddinManager.Log.AddException("WebServiceClient.PostDocument web ex", wex);
             }
             catch (Exception ex)
@@ -1057,9 +1052,9 @@ namespace DallaZa.WebService
             }
             catch (System.Net.WebException wex)
             {
+                wex.Response?.Close(); // the error response, read by nobody, gives its connection back
                 if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
-                    wex.Response.Close();
                     if (TryLogin())
                     {
                         return GetCourthouses();
@@ -1070,7 +1065,6 @@ namespace DallaZa.WebService
                     }
                 }
 
-                wex.Response?.Close();
                 AddinManager.Log.AddException("WebServiceClient.GetCourthouses web", wex);
             }
             catch (Exception ex)
@@ -1142,9 +1136,9 @@ namespace DallaZa.WebService
             }
             catch (System.Net.WebException wex)
             {
+                wex.Response?.Close(); // the error response, read by nobody, gives its connection back
                 if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
-                    wex.Response.Close();
                     if (TryLogin())
                     {
                         return GetFilingMethods();
@@ -1155,7 +1149,6 @@ namespace DallaZa.WebService
                     }
                 }
 
-                wex.Response?.Close();
                 AddinManager.Log.AddException("WebServiceClient.GetFilingMethods web", wex);
             }
             catch (Exception ex)
@@ -1251,9 +1244,9 @@ namespace DallaZa.WebService
             }
             catch (System.Net.WebException wex)
             {
+                wex.Response?.Close(); // the error response, read by nobody, gives its connection back
                 if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
-                    wex.Response.Close();
                     if (TryLogin())
                     {
                         return PostDocumentWithAzure(attachment);
@@ -1264,7 +1257,6 @@ namespace DallaZa.WebService
                     }
                 }
 
-                wex.Response?.Close();
                 AddinManager.Log.AddException("WebServiceClient.PostDocumentWithAzure web ex", wex);
             }
             catch (Exception ex)
@@ -1317,9 +1309,9 @@ namespace DallaZa.WebService
             }
             catch (System.Net.WebException wex)
             {
+                wex.Response?.Close(); // the error response, read by nobody, gives its connection back
                 if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
-                    wex.Response.Close();
                     if (TryLogin())
                     {
                         return GetAzureSignedUri(clientID, attachment);
@@ -1330,7 +1322,6 @@ namespace DallaZa.WebService
                     }
                 }
 
-                wex.Response?.Close();
                 AddinManager.Log.AddException("WebServiceClient.GetAzureSignedUri web ex", wex);
             }
             catch (Exception ex)

@@ -1240,12 +1240,13 @@ namespace DallaZa
                 Dictionary<string, string> dictionary = new Dictionary<string, string>();
                 foreach (var item in files)
                 {
-                    if (dictionary.ContainsKey(System.IO.Path.GetFileName(item))) // a second file of that name goes in the next group
+                    string name = System.IO.Path.GetFileName(item);
+                    if (dictionary.ContainsKey(name)) // a second file of that name goes in the next group
                     {
                         addAttachments(dictionary);
                         dictionary = new Dictionary<string, string>();
                     }
-                    dictionary.Add(System.IO.Path.GetFileName(item), item);
+                    dictionary.Add(name, item);
                 }
                 addAttachments(dictionary);
             }
