@@ -1,3 +1,12 @@
+using System;
+using System.Globalization;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using AddinExpress.OL;
+using DallaZa.WebService;
+using Microsoft.Office.Interop.Outlook;
+
 namespace DallaZa
 {
 	public static partial class AddinManager
@@ -14,24 +23,23 @@ namespace DallaZa
 		{
 			get
 			{
-				global::DallaZa.Logger logger = AddinManager.log;
-				if ((object)logger == null)
+				if (log == null)
 				{
-					logger = (global::DallaZa.AddinManager.log = new global::DallaZa.Logger(global::DallaZa.Utils.DefaultFolderPath, strings.ProductName, global::System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString(), true));
+					log = new Logger(Utils.DefaultFolderPath, strings.ProductName, Assembly.GetExecutingAssembly().GetName().Version.ToString(), true);
 				}
-				return logger;
+				return log;
 			}
 		}
 
 		internal static bool CheckLogin()
 		{
-			if (global::DallaZa.WebService.WebServiceClient.IsLoggedIn)
+			if (WebServiceClient.IsLoggedIn)
 			{
 				updateLogoutButton(true);
 				return true;
 			}
 			using LoginForm loginForm = new LoginForm();
-			if (loginForm.ShowDialog() == global::System.Windows.Forms.DialogResult.OK)
+			if (loginForm.ShowDialog() == DialogResult.OK)
 			{
 				updateLogoutButton(true);
 				return true;
@@ -41,9 +49,9 @@ namespace DallaZa
 
 		private static void connectToFolders()
 		{
-			global::Microsoft.Office.Interop.Outlook.MAPIFolder evtenixFolder = null;
-			global::Microsoft.Office.Interop.Outlook.NameSpace session = null;
-			global::Microsoft.Office.Interop.Outlook.MAPIFolder deletedItemsFolder = null;
+			MAPIFolder evtenixFolder = null;
+			NameSpace session = null;
+			MAPIFolder deletedItemsFolder = null;
 			try
 			{
 				evtenixFolder = OutlookUtils.GetEvtenixFolder();
@@ -55,7 +63,7 @@ namespace DallaZa
 				folderEvents = new OutlookItemsEventsClass(Utils.CurrentModule);
 				folderEvents.ConnectTo(evtenixFolder, true);
 				session = OutlookUtils.OutlookApp.Session;
-				deletedItemsFolder = session.GetDefaultFolder(global::Microsoft.Office.Interop.Outlook.OlDefaultFolders.olFolderDeletedItems);
+				deletedItemsFolder = session.GetDefaultFolder(OlDefaultFolders.olFolderDeletedItems);
 				if (deletedItemsFolder != null)
 				{
 					deletedFolderEvents = new OutlookItemsEventsClass(Utils.CurrentModule);
@@ -63,7 +71,7 @@ namespace DallaZa
 					deletedFolderEvents.ConnectTo(deletedItemsFolder, true);
 				}
 			}
-			catch (global::System.Exception ex)
+			catch (System.Exception ex)
 			{
 				Log.AddException("AddinManager.connectToFolder", ex);
 			}
@@ -71,17 +79,17 @@ namespace DallaZa
 			{
 				if (evtenixFolder != null)
 				{
-					global::System.Runtime.InteropServices.Marshal.ReleaseComObject(evtenixFolder);
+					Marshal.ReleaseComObject(evtenixFolder);
 				}
 				evtenixFolder = null;
 				if (session != null)
 				{
-					global::System.Runtime.InteropServices.Marshal.ReleaseComObject(session);
+					Marshal.ReleaseComObject(session);
 				}
 				session = null;
 				if (deletedItemsFolder != null)
 				{
-					global::System.Runtime.InteropServices.Marshal.ReleaseComObject(deletedItemsFolder);
+					Marshal.ReleaseComObject(deletedItemsFolder);
 				}
 				deletedItemsFolder = null;
 			}
@@ -103,53 +111,50 @@ namespace DallaZa
 
 		private static void updateLogoutButton(bool visible)
 		{
-			Utils.CurrentModule.SendMessage(1075, new global::System.IntPtr(visible ? 1 : 0), global::System.IntPtr.Zero);
+			Utils.CurrentModule.SendMessage(1075, new IntPtr(visible ? 1 : 0), IntPtr.Zero);
 		}
 
 		public static void ApplyLanguage()
 		{
-			global::DallaZa.AddinManager.ApplyLanguage(null);
+			ApplyLanguage(null);
 		}
 
-		public static void ApplyLanguage(string lng)
+		public static void ApplyLanguage(string language)
 		{
-			if (string.IsNullOrEmpty(lng))
+			if (string.IsNullOrEmpty(language))
 			{
-				lng = global::DallaZa.AddinSettings.Language;
+				language = AddinSettings.Language;
 			}
 			else
 			{
-				global::DallaZa.AddinSettings.Language = lng;
+				AddinSettings.Language = language;
 			}
-			global::DallaZa.Utils.CurrentModule.rcheckEnglish.Pressed = lng == "en";
-			global::DallaZa.Utils.CurrentModule.rcheckFrench.Pressed = lng == "fr";
-			global::System.Threading.Thread.CurrentThread.CurrentUICulture = new global::System.Globalization.CultureInfo(lng);
-			global::DallaZa.Utils.CurrentModule.ApplyLanguage();
-			for (int i = 0; i < global::DallaZa.Utils.CurrentModule.olFormInspectorItem.FormInstanceCount; i++)
+			Utils.CurrentModule.rcheckEnglish.Pressed = language == "en";
+			Utils.CurrentModule.rcheckFrench.Pressed = language == "fr";
+			System.Threading.Thread.CurrentThread.CurrentUICulture = new CultureInfo(language);
+			Utils.CurrentModule.ApplyLanguage();
+			for (int i = 0; i < Utils.CurrentModule.olFormInspectorItem.FormInstanceCount; i++)
 			{
-				global::AddinExpress.OL.ADXOlForm aDXOlForm = global::DallaZa.Utils.CurrentModule.olFormInspectorItem.FormInstances(i);
-				if (aDXOlForm != null)
+				ADXOlForm form = Utils.CurrentModule.olFormInspectorItem.FormInstances(i);
+				if (form != null)
 				{
-					global::System.Object @object = aDXOlForm;
-					(@object as global::DallaZa.EvtenixForm).ApplyLanguage();
+					(form as EvtenixForm).ApplyLanguage();
 				}
 			}
-			for (int j = 0; j < global::DallaZa.Utils.CurrentModule.olFormInspectorFileItem.FormInstanceCount; j++)
+			for (int j = 0; j < Utils.CurrentModule.olFormInspectorFileItem.FormInstanceCount; j++)
 			{
-				global::AddinExpress.OL.ADXOlForm aDXOlForm2 = global::DallaZa.Utils.CurrentModule.olFormInspectorFileItem.FormInstances(j);
-				if (aDXOlForm2 != null)
+				ADXOlForm form = Utils.CurrentModule.olFormInspectorFileItem.FormInstances(j);
+				if (form != null)
 				{
-					global::System.Object object2 = aDXOlForm2;
-					(object2 as global::DallaZa.EvtenixForm).ApplyLanguage();
+					(form as EvtenixForm).ApplyLanguage();
 				}
 			}
-			for (int k = 0; k < global::DallaZa.Utils.CurrentModule.olFormReadingPaneItem.FormInstanceCount; k++)
+			for (int k = 0; k < Utils.CurrentModule.olFormReadingPaneItem.FormInstanceCount; k++)
 			{
-				global::AddinExpress.OL.ADXOlForm aDXOlForm3 = global::DallaZa.Utils.CurrentModule.olFormReadingPaneItem.FormInstances(k);
-				if (aDXOlForm3 != null)
+				ADXOlForm form = Utils.CurrentModule.olFormReadingPaneItem.FormInstances(k);
+				if (form != null)
 				{
-					global::System.Object object3 = aDXOlForm3;
-					(object3 as global::DallaZa.EvtenixForm).ApplyLanguage();
+					(form as EvtenixForm).ApplyLanguage();
 				}
 			}
 		}
@@ -164,7 +169,7 @@ namespace DallaZa
 			ProcessingThread.Init();
 			connectToFolders();
 			Updater.Init();
-			if (global::DallaZa.WebService.WebServiceClient.IsLoggedIn)
+			if (WebServiceClient.IsLoggedIn)
 			{
 				updateLogoutButton(true);
 			}
@@ -183,7 +188,7 @@ namespace DallaZa
 			Utils.CurrentModule.rbUpdate.Visible = show;
 		}
 
-		public static void OnMessage(int message, global::System.IntPtr wParam, global::System.IntPtr lParam)
+		public static void OnMessage(int message, IntPtr wParam, IntPtr lParam)
 		{
 			if (message == 1035)
 			{
@@ -191,7 +196,7 @@ namespace DallaZa
 				{
 					ProcessCurrentItem();
 				}
-				catch (global::System.Exception ex)
+				catch (System.Exception ex)
 				{
 					Log.AddException("AddinManager.OnMessage", ex);
 				}
@@ -200,114 +205,112 @@ namespace DallaZa
 			{
 				if (Utils.CurrentModule.rbLogout != null)
 				{
-					Utils.CurrentModule.rbLogout.Visible = wParam == new global::System.IntPtr(1);
+					Utils.CurrentModule.rbLogout.Visible = wParam == new IntPtr(1);
 				}
 				if (Utils.CurrentModule.commandBarButtonLogout != null)
 				{
-					Utils.CurrentModule.commandBarButtonLogout.Visible = wParam == new global::System.IntPtr(1);
+					Utils.CurrentModule.commandBarButtonLogout.Visible = wParam == new IntPtr(1);
 				}
 			}
-			else if (message == 1045)
+			else if (message == MailItemWrapper.WM_SET_ITEM_STATUS)
 			{
 				try
 				{
-					int statusValue = lParam.ToInt32();
-					OutlookUtils.SetItemStatus(global::System.Runtime.InteropServices.Marshal.PtrToStringAuto(wParam), (MailItemStatus)statusValue);
+					OutlookUtils.SetItemStatus(Marshal.PtrToStringAuto(wParam), (MailItemStatus)lParam.ToInt32());
 				}
-				catch (global::System.Exception ex)
+				catch (System.Exception ex)
 				{
 					Log.AddException("AddinManager.OnMessage", ex);
 				}
 				finally
 				{
-					if (wParam != global::System.IntPtr.Zero)
+					if (wParam != IntPtr.Zero)
 					{
-						global::System.Runtime.InteropServices.Marshal.FreeHGlobal(wParam);
+						Marshal.FreeHGlobal(wParam);
 					}
 				}
 			}
-			else if (message == 1085)
+			else if (message == ProgressForm.WM_SHOW_PROGRESS)
 			{
 				try
 				{
-					string wParamText = global::System.Runtime.InteropServices.Marshal.PtrToStringAuto(wParam);
-					string lParamText = global::System.Runtime.InteropServices.Marshal.PtrToStringAuto(lParam);
-					ProgressForm progressForm = new ProgressForm();
-					progressForm.ShowWithFile(lParamText, wParamText);
+					string fileName = Marshal.PtrToStringAuto(wParam);
+					string activity = Marshal.PtrToStringAuto(lParam);
+					new ProgressForm().ShowWithFile(activity, fileName);
 				}
-				catch (global::System.Exception ex)
+				catch (System.Exception ex)
 				{
 					Log.AddException("AddinManager.OnMessage", ex);
 				}
 				finally
 				{
-					if (wParam != global::System.IntPtr.Zero)
+					if (wParam != IntPtr.Zero)
 					{
-						global::System.Runtime.InteropServices.Marshal.FreeHGlobal(wParam);
+						Marshal.FreeHGlobal(wParam);
 					}
-					if (lParam != global::System.IntPtr.Zero)
+					if (lParam != IntPtr.Zero)
 					{
-						global::System.Runtime.InteropServices.Marshal.FreeHGlobal(lParam);
+						Marshal.FreeHGlobal(lParam);
 					}
 				}
 			}
-			else if (message == 1055)
+			else if (message == MailItemWrapper.WM_SET_RESULT_ID)
 			{
 				try
 				{
-					string entryId = global::System.Runtime.InteropServices.Marshal.PtrToStringAuto(wParam);
-					string resultId = global::System.Runtime.InteropServices.Marshal.PtrToStringAuto(lParam);
+					string entryId = Marshal.PtrToStringAuto(wParam);
+					string resultId = Marshal.PtrToStringAuto(lParam);
 					OutlookUtils.SetResultID(entryId, resultId);
 				}
-				catch (global::System.Exception ex)
+				catch (System.Exception ex)
 				{
 					Log.AddException("AddinManager.OnMessage", ex);
 				}
 				finally
 				{
-					if (wParam != global::System.IntPtr.Zero)
+					if (wParam != IntPtr.Zero)
 					{
-						global::System.Runtime.InteropServices.Marshal.FreeHGlobal(wParam);
+						Marshal.FreeHGlobal(wParam);
 					}
-					if (lParam != global::System.IntPtr.Zero)
+					if (lParam != IntPtr.Zero)
 					{
-						global::System.Runtime.InteropServices.Marshal.FreeHGlobal(lParam);
+						Marshal.FreeHGlobal(lParam);
 					}
 				}
 			}
-			else if (message == 1065)
+			else if (message == MailItemWrapper.WM_PROCESSING_ERROR)
 			{
 				try
 				{
-					string warningText = global::System.Runtime.InteropServices.Marshal.PtrToStringAuto(wParam);
-					string entryId = global::System.Runtime.InteropServices.Marshal.PtrToStringAuto(lParam);
+					string warningText = Marshal.PtrToStringAuto(wParam);
+					string entryId = Marshal.PtrToStringAuto(lParam);
 					if (!ProcessingThread.Remove(entryId))
 					{
 						OutlookUtils.RemoveProcessedState(entryId);
 					}
 					Messages.ShowWarning(warningText);
 				}
-				catch (global::System.Exception ex)
+				catch (System.Exception ex)
 				{
 					Log.AddException("AddinManager.OnMessage", ex);
 				}
 				finally
 				{
-					if (wParam != global::System.IntPtr.Zero)
+					if (wParam != IntPtr.Zero)
 					{
-						global::System.Runtime.InteropServices.Marshal.FreeHGlobal(wParam);
+						Marshal.FreeHGlobal(wParam);
 					}
-					if (lParam != global::System.IntPtr.Zero)
+					if (lParam != IntPtr.Zero)
 					{
-						global::System.Runtime.InteropServices.Marshal.FreeHGlobal(lParam);
+						Marshal.FreeHGlobal(lParam);
 					}
 				}
 			}
-			else if (message == 1119)
+			else if (message == MailItemWrapper.WM_SHOW_SUCCESS)
 			{
 				Messages.ShowInformation(strings.MessageSuccess);
 			}
-			else if (message == 1105)
+			else if (message == ProgressForm.WM_CANCEL_ALL)
 			{
 				ProcessingThread.RemoveAll();
 			}
@@ -315,11 +318,11 @@ namespace DallaZa
 			{
 				UpdateForms();
 			}
-			else if (message == 1117)
+			else if (message == Updater.WM_SHOW_UPDATE_BUTTON)
 			{
 				ShowUpdateButton(true);
 			}
-			else if (message == 1118)
+			else if (message == Updater.WM_HIDE_UPDATE_BUTTON)
 			{
 				ShowUpdateButton(false);
 			}
@@ -327,8 +330,8 @@ namespace DallaZa
 
 		public static void UpdateSelection()
 		{
-			global::Microsoft.Office.Interop.Outlook.Explorer explorer = null;
-			global::Microsoft.Office.Interop.Outlook.Selection selection = null;
+			Explorer explorer = null;
+			Selection selection = null;
 			object firstItem = null;
 			try
 			{
@@ -353,7 +356,7 @@ namespace DallaZa
 				}
 				SelectionChanged(explorer, selection, firstItem);
 			}
-			catch (global::System.Exception ex)
+			catch (System.Exception ex)
 			{
 				Log.AddException("AddinManager.UpdateSelection", ex);
 			}
@@ -361,27 +364,27 @@ namespace DallaZa
 			{
 				if (explorer != null)
 				{
-					global::System.Runtime.InteropServices.Marshal.ReleaseComObject(explorer);
+					Marshal.ReleaseComObject(explorer);
 				}
 				explorer = null;
 				if (selection != null)
 				{
-					global::System.Runtime.InteropServices.Marshal.ReleaseComObject(selection);
+					Marshal.ReleaseComObject(selection);
 				}
 				selection = null;
 				if (firstItem != null)
 				{
-					global::System.Runtime.InteropServices.Marshal.ReleaseComObject(firstItem);
+					Marshal.ReleaseComObject(firstItem);
 				}
 				firstItem = null;
 			}
 		}
 
-		public static void SelectionChanged(global::Microsoft.Office.Interop.Outlook.Explorer explorer, global::Microsoft.Office.Interop.Outlook.Selection selection, object firstSelectedItem)
+		public static void SelectionChanged(Explorer explorer, Selection selection, object firstSelectedItem)
 		{
 			try
 			{
-				global::AddinExpress.OL.ADXOlForm form = Utils.CurrentModule.olFormReadingPaneItem.GetForm(explorer);
+				ADXOlForm form = Utils.CurrentModule.olFormReadingPaneItem.GetForm(explorer);
 				if (form == null)
 				{
 					UpdateRibbonInline(MailItemStatus.None);
@@ -405,7 +408,7 @@ namespace DallaZa
 					(form as EvtenixForm).UpdateInfo(firstSelectedItem, status);
 				}
 			}
-			catch (global::System.Exception ex)
+			catch (System.Exception ex)
 			{
 				Log.AddException("AddinManager.SelectionChanged", ex);
 			}
@@ -418,8 +421,7 @@ namespace DallaZa
 				Utils.CurrentModule.rgInspector.Visible = false;
 				return;
 			}
-			global::AddinExpress.MSO.ADXRibbonButton attachButton = Utils.CurrentModule.rbAttach;
-			attachButton.Visible = status == MailItemStatus.Share || status == MailItemStatus.File || status == MailItemStatus.LargeShare || status == MailItemStatus.Consent;
+			Utils.CurrentModule.rbAttach.Visible = status == MailItemStatus.Share || status == MailItemStatus.File || status == MailItemStatus.LargeShare || status == MailItemStatus.Consent;
 			Utils.CurrentModule.rgInspector.Visible = true;
 			Utils.CurrentModule.rbProcessInspector.Caption = Utils.GetRibbonButtonCaption(status);
 			Utils.CurrentModule.rbProcessInspector.Glyph = Utils.GetRibbonButtonImage(status);
@@ -446,10 +448,10 @@ namespace DallaZa
 			}
 			Log.AddMessage("   AddinManger.NewItem login complete");
 			object item = null;
-			global::Microsoft.Office.Interop.Outlook.MAPIFolder evtenixFolder = null;
+			MAPIFolder evtenixFolder = null;
 			try
 			{
-				item = OutlookUtils.OutlookApp.CreateItem(global::Microsoft.Office.Interop.Outlook.OlItemType.olMailItem);
+				item = OutlookUtils.OutlookApp.CreateItem(OlItemType.olMailItem);
 				Log.AddMessage("   AddinManger.NewItem createItem complete");
 				if (item == null)
 				{
@@ -457,24 +459,24 @@ namespace DallaZa
 				}
 				if (status == MailItemStatus.File)
 				{
-					item.GetType().InvokeMember("MessageClass", global::System.Reflection.BindingFlags.SetProperty, null, item, new object[] { "IPM.Note.Evtenix.File" });
+					item.GetType().InvokeMember("MessageClass", BindingFlags.SetProperty, null, item, new object[] { "IPM.Note.Evtenix.File" });
 				}
 				else
 				{
-					item.GetType().InvokeMember("MessageClass", global::System.Reflection.BindingFlags.SetProperty, null, item, new object[] { "IPM.Note.Evtenix.Item" });
+					item.GetType().InvokeMember("MessageClass", BindingFlags.SetProperty, null, item, new object[] { "IPM.Note.Evtenix.Item" });
 				}
 				Log.AddMessage("   AddinManger.NewItem MessageClass set");
-				OutlookUtils.AddUserProperty(item, "Evtenix-status", global::System.Convert.ToInt32(status).ToString());
+				OutlookUtils.AddUserProperty(item, "Evtenix-status", Convert.ToInt32(status).ToString());
 				OutlookUtils.AddUserProperty(item, "Evtenix-need-to-display", "true");
 				OutlookUtils.AddUserProperty(item, "Evtenix-pickup-document", "true");
 				Log.AddMessage("   AddinManger.NewItem MessageClass user props");
 				OutlookUtils.SetIcon(item, Utils.GetIconForStatus(status));
 				Log.AddMessage("   AddinManger.NewItem icon");
-				item.GetType().InvokeMember("Subject", global::System.Reflection.BindingFlags.SetProperty, null, item, new object[] { Utils.GetStatusSubject(status) });
+				item.GetType().InvokeMember("Subject", BindingFlags.SetProperty, null, item, new object[] { Utils.GetStatusSubject(status) });
 				Log.AddMessage("   AddinManger.NewItem Subject");
-				item.GetType().InvokeMember("UnRead", global::System.Reflection.BindingFlags.SetProperty, null, item, new object[] { false });
+				item.GetType().InvokeMember("UnRead", BindingFlags.SetProperty, null, item, new object[] { false });
 				Log.AddMessage("   AddinManger.NewItem UnRead");
-				item.GetType().InvokeMember("Save", global::System.Reflection.BindingFlags.InvokeMethod, null, item, new object[0]);
+				item.GetType().InvokeMember("Save", BindingFlags.InvokeMethod, null, item, new object[0]);
 				Log.AddMessage("   AddinManger.NewItem Save");
 				evtenixFolder = OutlookUtils.GetEvtenixFolder();
 				Log.AddMessage("   AddinManger.NewItem GetEvtenixFolder");
@@ -485,15 +487,15 @@ namespace DallaZa
 				}
 				try
 				{
-					item.GetType().InvokeMember("Move", global::System.Reflection.BindingFlags.InvokeMethod, null, item, new object[] { evtenixFolder });
+					item.GetType().InvokeMember("Move", BindingFlags.InvokeMethod, null, item, new object[] { evtenixFolder });
 					Log.AddMessage("   AddinManger.Login Move");
 				}
-				catch (global::System.Exception ex)
+				catch (System.Exception ex)
 				{
 					Log.AddException("AddinManager.NewItem Move", ex);
 				}
 			}
-			catch (global::System.Exception ex)
+			catch (System.Exception ex)
 			{
 				Log.AddException("AddinManager.NewItem", ex);
 			}
@@ -501,12 +503,12 @@ namespace DallaZa
 			{
 				if (item != null)
 				{
-					global::System.Runtime.InteropServices.Marshal.ReleaseComObject(item);
+					Marshal.ReleaseComObject(item);
 				}
 				item = null;
 				if (evtenixFolder != null)
 				{
-					global::System.Runtime.InteropServices.Marshal.ReleaseComObject(evtenixFolder);
+					Marshal.ReleaseComObject(evtenixFolder);
 				}
 				evtenixFolder = null;
 			}
@@ -515,19 +517,19 @@ namespace DallaZa
 
 		public static void Logout()
 		{
-			global::DallaZa.WebService.WebServiceClient.Logout();
+			WebServiceClient.Logout();
 			updateLogoutButton(false);
 		}
 
 		public static void AttachFile()
 		{
-			global::Microsoft.Office.Interop.Outlook.Inspector inspector = null;
-			global::Microsoft.Office.Interop.Outlook.Explorer explorer = null;
+			Inspector inspector = null;
+			Explorer explorer = null;
 			try
 			{
-				global::System.Windows.Forms.OpenFileDialog fileDialog = new global::System.Windows.Forms.OpenFileDialog();
+				OpenFileDialog fileDialog = new OpenFileDialog();
 				fileDialog.Multiselect = true;
-				if (fileDialog.ShowDialog() == global::System.Windows.Forms.DialogResult.Cancel)
+				if (fileDialog.ShowDialog() == DialogResult.Cancel)
 				{
 					return;
 				}
@@ -540,7 +542,7 @@ namespace DallaZa
 					return;
 				}
 				inspector = OutlookUtils.OutlookApp.ActiveInspector();
-				global::AddinExpress.OL.ADXOlForm form = null;
+				ADXOlForm form = null;
 				if (inspector == null)
 				{
 					explorer = OutlookUtils.OutlookApp.ActiveExplorer();
@@ -562,7 +564,7 @@ namespace DallaZa
 					(form as EvtenixForm).AddAttachments(fileDialog.FileNames);
 				}
 			}
-			catch (global::System.Exception ex)
+			catch (System.Exception ex)
 			{
 				Log.AddException("AddinManager.AttachFile", ex);
 			}
@@ -570,12 +572,12 @@ namespace DallaZa
 			{
 				if (inspector != null)
 				{
-					global::System.Runtime.InteropServices.Marshal.ReleaseComObject(inspector);
+					Marshal.ReleaseComObject(inspector);
 				}
 				inspector = null;
 				if (explorer != null)
 				{
-					global::System.Runtime.InteropServices.Marshal.ReleaseComObject(explorer);
+					Marshal.ReleaseComObject(explorer);
 				}
 				explorer = null;
 			}
@@ -586,10 +588,10 @@ namespace DallaZa
 			try
 			{
 				Log.AddMessage("avant openBox");
-				global::DallaZa.UI.AboutBox1 aboutBox = new global::DallaZa.UI.AboutBox1();
+				UI.AboutBox1 aboutBox = new UI.AboutBox1();
 				aboutBox.ShowDialog();
 			}
-			catch (global::System.Exception ex)
+			catch (System.Exception ex)
 			{
 				Log.AddException("AddinManager.AboutBox", ex);
 			}
@@ -604,9 +606,9 @@ namespace DallaZa
 				{
 					url = strings.SupportCenterUrlGarnotix;
 				}
-				global::System.Diagnostics.Process.Start(url);
+				System.Diagnostics.Process.Start(url);
 			}
-			catch (global::System.Exception ex)
+			catch (System.Exception ex)
 			{
 				Log.AddException("AddinManager.OpenSupportCenter", ex);
 			}
@@ -621,9 +623,9 @@ namespace DallaZa
 				{
 					url = strings.ReleaseNotesUrlGarnotix;
 				}
-				global::System.Diagnostics.Process.Start(url);
+				System.Diagnostics.Process.Start(url);
 			}
-			catch (global::System.Exception ex)
+			catch (System.Exception ex)
 			{
 				Log.AddException("AddinManager.OpenReleaseNotes", ex);
 			}
@@ -636,7 +638,7 @@ namespace DallaZa
 				int count = Utils.CurrentModule.olFormInspectorItem.FormInstanceCount;
 				for (int i = 0; i < count; i++)
 				{
-					global::AddinExpress.OL.ADXOlForm form = Utils.CurrentModule.olFormInspectorItem.FormInstances(i);
+					ADXOlForm form = Utils.CurrentModule.olFormInspectorItem.FormInstances(i);
 					if (form != null && form is EvtenixForm)
 					{
 						(form as EvtenixForm).UpdateControls();
@@ -645,7 +647,7 @@ namespace DallaZa
 				count = Utils.CurrentModule.olFormInspectorFileItem.FormInstanceCount;
 				for (int k = 0; k < count; k++)
 				{
-					global::AddinExpress.OL.ADXOlForm form3 = Utils.CurrentModule.olFormInspectorFileItem.FormInstances(k);
+					ADXOlForm form3 = Utils.CurrentModule.olFormInspectorFileItem.FormInstances(k);
 					if (form3 != null && form3 is EvtenixForm)
 					{
 						(form3 as EvtenixForm).UpdateControls();
@@ -654,14 +656,14 @@ namespace DallaZa
 				count = Utils.CurrentModule.olFormReadingPaneItem.FormInstanceCount;
 				for (int j = 0; j < count; j++)
 				{
-					global::AddinExpress.OL.ADXOlForm form2 = Utils.CurrentModule.olFormReadingPaneItem.FormInstances(j);
+					ADXOlForm form2 = Utils.CurrentModule.olFormReadingPaneItem.FormInstances(j);
 					if (form2 != null && form2 is EvtenixForm)
 					{
 						(form2 as EvtenixForm).UpdateControls();
 					}
 				}
 			}
-			catch (global::System.Exception ex)
+			catch (System.Exception ex)
 			{
 				Log.AddException("AddinManager.UpdateForms", ex);
 			}

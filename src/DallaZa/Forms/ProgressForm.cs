@@ -8,8 +8,8 @@ namespace DallaZa
 {
     public class ProgressForm : Form
     {
-        private const int WM_SHOW_PROGRESS = 1085;
-        private const int WM_CANCEL_ALL = 1105;
+        internal const int WM_SHOW_PROGRESS = 1085;
+        internal const int WM_CANCEL_ALL = 1105;
 
         private static readonly object sync = new object();
         private static ProgressForm current = null;
@@ -29,7 +29,7 @@ namespace DallaZa
             this.buttonCancel.Text = strings.ButtonCancel;
         }
 
-        // Worker thread: the add-in module's window shows the form on the UI thread (AddinManager, message 1085).
+        // Worker thread: the add-in module's window shows the form on the UI thread (AddinManager, message WM_SHOW_PROGRESS).
         public static void ShowProgress(string activity, string fileName)
         {
             try

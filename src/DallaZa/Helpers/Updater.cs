@@ -13,8 +13,8 @@ namespace DallaZa
     // installer at the service's own address (scheme, host and port of AddinSettings.ServiceUrl) is offered.
     public static class Updater
     {
-        private const int WM_SHOW_UPDATE_BUTTON = 1117;
-        private const int WM_HIDE_UPDATE_BUTTON = 1118;
+        internal const int WM_SHOW_UPDATE_BUTTON = 1117;
+        internal const int WM_HIDE_UPDATE_BUTTON = 1118;
 
         private class UpdateInfo
         {

@@ -12,10 +12,10 @@ namespace DallaZa
 {
    public partial class MailItemWrapper
    {
-      private const int WM_SET_ITEM_STATUS = 1045;
-      private const int WM_SET_RESULT_ID = 1055;
-      private const int WM_PROCESSING_ERROR = 1065;
-      private const int WM_CHECK_ITEM_FZ = 1119;
+      internal const int WM_SET_ITEM_STATUS = 1045;
+      internal const int WM_SET_RESULT_ID = 1055;
+      internal const int WM_PROCESSING_ERROR = 1065;
+      internal const int WM_SHOW_SUCCESS = 1119;
 
       public string EntryID { get; set; }
       public MailItemStatus Status { get; set; }
@@ -186,7 +186,7 @@ namespace DallaZa
 
                AddinManager.Log.AddMessage("  MailItemWrapper.Process removeTempAttachments complete");
 
-               Utils.CurrentModule.SendMessage(WM_CHECK_ITEM_FZ, IntPtr.Zero, IntPtr.Zero);
+               Utils.CurrentModule.SendMessage(WM_SHOW_SUCCESS, IntPtr.Zero, IntPtr.Zero);
             }
             else
             {
