@@ -12,7 +12,6 @@ using System.Runtime.InteropServices;
 using System.ComponentModel;
 using AddinExpress.MSO;
 using AddinExpress.OL;
-using dOLClasses = AddinExpress.OL;
 #endregion
 
 namespace DallaZa {
@@ -274,8 +273,8 @@ namespace DallaZa {
 
             try {
                 if (explorer != null) {
-                    IntPtr explorerHWND = ((AddinExpress.MSO.ADXAddinModule)this).GetOutlookWindowHandle(explorer);
-                    selection = ((Microsoft.Office.Interop.Outlook._Explorer)(explorer as Microsoft.Office.Interop.Outlook.Explorer)).Selection;
+                    IntPtr explorerHWND = GetOutlookWindowHandle(explorer);
+                    selection = (explorer as Explorer).Selection;
 
                     if (lastSelectedItems == null) {
                         lastSelectedItems = new Dictionary<IntPtr, string>();

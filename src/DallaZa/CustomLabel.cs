@@ -14,14 +14,14 @@ namespace DallaZa
             r = this.DisplayRectangle;
 
             // Label mit der BackColor vollständig füllen...
-            System.Drawing.SolidBrush z;
-            z = new System.Drawing.SolidBrush(this.BackColor);
-            e.Graphics.FillRectangle(z, r);
-            if (z != null)
+            System.Drawing.SolidBrush backBrush;
+            backBrush = new System.Drawing.SolidBrush(this.BackColor);
+            e.Graphics.FillRectangle(backBrush, r);
+            if (backBrush != null)
             {
-                z.Dispose();
+                backBrush.Dispose();
             }
-            z = null;
+            backBrush = null;
 
             if (!string.IsNullOrEmpty(this.Text))
             {
@@ -33,16 +33,16 @@ namespace DallaZa
 
                 // Drawing Details
                 System.Drawing.Font f = this.Font;
-                System.Drawing.SolidBrush ztext = new System.Drawing.SolidBrush(ForeColor);
+                System.Drawing.SolidBrush textBrush = new System.Drawing.SolidBrush(ForeColor);
                 System.Drawing.Rectangle rc = new System.Drawing.Rectangle(0, 0, r.Width, r.Height);
 
                 // Text zeichnen
-                e.Graphics.DrawString(this.Text, f, ztext, rc, m_sf);
-                if (ztext != null)
+                e.Graphics.DrawString(this.Text, f, textBrush, rc, m_sf);
+                if (textBrush != null)
                 {
-                    ztext.Dispose();
+                    textBrush.Dispose();
                 }
-                ztext = null;
+                textBrush = null;
 
                 if (m_sf != null)
                 {

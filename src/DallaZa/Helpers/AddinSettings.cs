@@ -33,7 +33,7 @@ namespace DallaZa
             }
         }
 
-        private static void setRegistryValue(string keyName, object val)
+        private static void setRegistryValue(string valueName, object value)
         {
             RegistryKey regKey = null;
             try
@@ -42,21 +42,21 @@ namespace DallaZa
                 if (regKey == null)
                     regKey = Registry.CurrentUser.CreateSubKey(registryKeyPath);
 
-                if (val is int)
+                if (value is int)
                 {
-                    regKey.SetValue(keyName, val, RegistryValueKind.DWord);
+                    regKey.SetValue(valueName, value, RegistryValueKind.DWord);
                     return;
                 }
 
-                if (val is string)
+                if (value is string)
                 {
-                    regKey.SetValue(keyName, val, RegistryValueKind.String);
+                    regKey.SetValue(valueName, value, RegistryValueKind.String);
                     return;
                 }
 
-                if (val is string[])
+                if (value is string[])
                 {
-                    regKey.SetValue(keyName, val, RegistryValueKind.MultiString);
+                    regKey.SetValue(valueName, value, RegistryValueKind.MultiString);
                 }
             }
             finally
@@ -67,19 +67,19 @@ namespace DallaZa
             }
         }
 
-        private static object getRegistryValue(string keyName, object defaultVal)
+        private static object getRegistryValue(string valueName, object defaultValue)
         {
             RegistryKey regKey = null;
             try
             {
                 regKey = Registry.CurrentUser.OpenSubKey(registryKeyPath, true);
                 if (regKey == null)
-                    return defaultVal;
-                object obj = regKey.GetValue(keyName, defaultVal);
-                if (obj == null)
-                    return defaultVal;
+                    return defaultValue;
+                object value = regKey.GetValue(valueName, defaultValue);
+                if (value == null)
+                    return defaultValue;
 
-                return obj;
+                return value;
             }
             finally
             {

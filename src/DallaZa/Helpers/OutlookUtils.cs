@@ -13,12 +13,11 @@ namespace DallaZa
 {
     public static class OutlookUtils
     {
-        public static Microsoft.Office.Interop.Outlook._Application OutlookApp
+        public static _Application OutlookApp
         {
             get
             {
-                AddinModule module = AddinModule.CurrentInstance as AddinModule;
-                return module.OutlookApp;
+                return AddinModule.CurrentInstance.OutlookApp;
             }
         }
 
@@ -59,9 +58,9 @@ namespace DallaZa
         {
             NameSpace mapi = null;
             Store store = null;
-            MAPIFolder rootFld = null;
-            Folders rootFolder = null;
-            Microsoft.Office.Interop.Outlook.MAPIFolder lexFolder = null;
+            MAPIFolder rootFolder = null;
+            Folders rootSubfolders = null;
+            MAPIFolder evtenixFolder = null;
             try
             {
                 mapi = OutlookApp.Session;
@@ -73,27 +72,27 @@ namespace DallaZa
                 {
                     try
                     {
-                        lexFolder = mapi.GetItemFromID(AddinSettings.EvtenixFolderEntryID, store.StoreID) as Microsoft.Office.Interop.Outlook.MAPIFolder;
+                        evtenixFolder = mapi.GetItemFromID(AddinSettings.EvtenixFolderEntryID, store.StoreID) as MAPIFolder;
                     }
                     catch (System.Exception)
                     {
-                        lexFolder = null;
+                        evtenixFolder = null;
                     }
                 }
-                if (lexFolder == null)
+                if (evtenixFolder == null)
                 {
-                    rootFld = store.GetRootFolder();
-                    if (rootFld == null) return null;
-                    rootFolder = rootFld.Folders;
-
+                    rootFolder = store.GetRootFolder();
                     if (rootFolder == null) return null;
-                    lexFolder = GetFolderWithName(rootFolder, strings.EvtenixFolderName);
-                    if (lexFolder == null)
-                        lexFolder = rootFolder.Add(strings.EvtenixFolderName, OlDefaultFolders.olFolderInbox);
+                    rootSubfolders = rootFolder.Folders;
+
+                    if (rootSubfolders == null) return null;
+                    evtenixFolder = GetFolderWithName(rootSubfolders, strings.EvtenixFolderName);
+                    if (evtenixFolder == null)
+                        evtenixFolder = rootSubfolders.Add(strings.EvtenixFolderName, OlDefaultFolders.olFolderInbox);
                 }
-                if (lexFolder == null) return null;
-                AddinSettings.EvtenixFolderEntryID = lexFolder.EntryID;
-                return lexFolder;
+                if (evtenixFolder == null) return null;
+                AddinSettings.EvtenixFolderEntryID = evtenixFolder.EntryID;
+                return evtenixFolder;
             }
             catch (System.Exception ex)
             {
@@ -108,11 +107,11 @@ namespace DallaZa
                 if (store != null) Marshal.ReleaseComObject(store);
                 store = null;
 
-                if (rootFld != null) Marshal.ReleaseComObject(rootFld);
-                rootFld = null;
-
                 if (rootFolder != null) Marshal.ReleaseComObject(rootFolder);
                 rootFolder = null;
+
+                if (rootSubfolders != null) Marshal.ReleaseComObject(rootSubfolders);
+                rootSubfolders = null;
             }
             return null;
         }
@@ -121,7 +120,7 @@ namespace DallaZa
         {
         }
 
-        public static string GetSMTPFromAddressEntry(Microsoft.Office.Interop.Outlook.AddressEntry addressEntry)
+        public static string GetSMTPFromAddressEntry(AddressEntry addressEntry)
         {
             if (addressEntry.Type != "EX") return addressEntry.Address;
 
@@ -377,7 +376,7 @@ namespace DallaZa
 
                 if (item == null) return MailItemStatus.None;
 
-                if (!(item is Microsoft.Office.Interop.Outlook.MailItem) && !(item is Microsoft.Office.Interop.Outlook.PostItem))
+                if (!(item is MailItem) && !(item is PostItem))
                     return MailItemStatus.None;
 
 
@@ -406,7 +405,7 @@ namespace DallaZa
             {
                 if (item == null) return MailItemStatus.None;
 
-                if (!(item is Microsoft.Office.Interop.Outlook.MailItem) && !(item is Microsoft.Office.Interop.Outlook.PostItem))
+                if (!(item is MailItem) && !(item is PostItem))
                     return MailItemStatus.None;
 
                 object status = GetUserProperty(item, "Evtenix-status");
@@ -448,7 +447,6 @@ namespace DallaZa
 
             NameSpace mapi = null;
             object item = null;
-            object item2 = null;
             object copyItem = null;
             try
             {
@@ -500,9 +498,6 @@ namespace DallaZa
                 mapi = null;
                 if (item != null) Marshal.ReleaseComObject(item);
                 item = null;
-
-                if (item2 != null) Marshal.ReleaseComObject(item2);
-                item2 = null;
 
                 if (copyItem != null) Marshal.ReleaseComObject(copyItem);
                 copyItem = null;
@@ -622,7 +617,7 @@ namespace DallaZa
             try
             {
                 inspector = OutlookApp.ActiveInspector();
-                WinAPI.EnunWindowsEx(AddinModule.CurrentInstance.GetOutlookWindowHandle(inspector), true, e =>
+                WinAPI.EnumWindowsEx(AddinModule.CurrentInstance.GetOutlookWindowHandle(inspector), true, e =>
                 {
                     if (e.ClassName == "_WwG")
                     {
@@ -760,7 +755,7 @@ namespace DallaZa
 
                 }
 
-                object pins = OutlookUtils.GetUserProperty(item, "Evtenix-pins");
+                object pins = GetUserProperty(item, "Evtenix-pins");
 
                 Dictionary<string, string> dicPins = null;
                 try
@@ -831,8 +826,8 @@ namespace DallaZa
         public static RecipientWrapper GetNewRecipient()
         {
             NameSpace mapi = null;
-            SelectNamesDialog frmSelectNamesDialog = null;
-            Recipients selectedRecipient = null;
+            SelectNamesDialog selectNamesDialog = null;
+            Recipients selectedRecipients = null;
             try
             {
                 mapi = OutlookApp.Session;
@@ -840,24 +835,24 @@ namespace DallaZa
 
                 if (mapi == null) return null;
 
-                frmSelectNamesDialog = mapi.GetSelectNamesDialog();
-                if (frmSelectNamesDialog == null) return null;
+                selectNamesDialog = mapi.GetSelectNamesDialog();
+                if (selectNamesDialog == null) return null;
 
-                frmSelectNamesDialog.NumberOfRecipientSelectors = OlRecipientSelectors.olShowTo;
-                frmSelectNamesDialog.AllowMultipleSelection = false;
-                if (frmSelectNamesDialog.Display())
+                selectNamesDialog.NumberOfRecipientSelectors = OlRecipientSelectors.olShowTo;
+                selectNamesDialog.AllowMultipleSelection = false;
+                if (selectNamesDialog.Display())
                 {
 
-                    selectedRecipient = frmSelectNamesDialog.Recipients;
-                    if (!selectedRecipient.ResolveAll()) return null;
+                    selectedRecipients = selectNamesDialog.Recipients;
+                    if (!selectedRecipients.ResolveAll()) return null;
 
-                    int count = selectedRecipient.Count;
+                    int count = selectedRecipients.Count;
                     for (int i = 1; i <= count; i++)
                     {
                         Recipient item = null;
                         try
                         {
-                            item = selectedRecipient[i];
+                            item = selectedRecipients[i];
                             return new RecipientWrapper(item, null);
                         }
                         catch (System.Exception ex)
@@ -882,11 +877,11 @@ namespace DallaZa
                 if (mapi != null) Marshal.ReleaseComObject(mapi);
                 mapi = null;
 
-                if (frmSelectNamesDialog != null) Marshal.ReleaseComObject(frmSelectNamesDialog);
-                frmSelectNamesDialog = null;
+                if (selectNamesDialog != null) Marshal.ReleaseComObject(selectNamesDialog);
+                selectNamesDialog = null;
 
-                if (selectedRecipient != null) Marshal.ReleaseComObject(selectedRecipient);
-                selectedRecipient = null;
+                if (selectedRecipients != null) Marshal.ReleaseComObject(selectedRecipients);
+                selectedRecipients = null;
             }
             return null;
         }
@@ -894,7 +889,7 @@ namespace DallaZa
         public static List<AttachmentWrapper> GetAllAttachments(object outlookItem, bool fullData)
         {
             List<AttachmentWrapper> attachments = new List<AttachmentWrapper>();
-            Microsoft.Office.Interop.Outlook.Attachments attachmentsList = null;
+            Attachments attachmentsList = null;
 
             try
             {
@@ -902,7 +897,7 @@ namespace DallaZa
                 {
                     attachmentsList = outlookItem.GetType().InvokeMember("Attachments",
                      BindingFlags.GetProperty,
-                      null, outlookItem, new object[0]) as Microsoft.Office.Interop.Outlook.Attachments;
+                      null, outlookItem, new object[0]) as Attachments;
                 }
                 catch (System.Exception)
                 {
@@ -952,12 +947,12 @@ namespace DallaZa
 
         public static void SetIcon(object item, int iconIndex)
         {
-            Microsoft.Office.Interop.Outlook.PropertyAccessor pa = null;
+            PropertyAccessor propertyAccessor = null;
             try
             {
-                pa = item.GetType().InvokeMember("PropertyAccessor", BindingFlags.GetProperty, null, item, new object[0]) as Microsoft.Office.Interop.Outlook.PropertyAccessor;
-                if (pa == null) return;
-                pa.SetProperty("http://schemas.microsoft.com/mapi/proptag/0x10800003", iconIndex);
+                propertyAccessor = item.GetType().InvokeMember("PropertyAccessor", BindingFlags.GetProperty, null, item, new object[0]) as PropertyAccessor;
+                if (propertyAccessor == null) return;
+                propertyAccessor.SetProperty("http://schemas.microsoft.com/mapi/proptag/0x10800003", iconIndex);
             }
             catch (System.Exception ex)
             {
@@ -965,8 +960,8 @@ namespace DallaZa
             }
             finally
             {
-                if (pa != null) Marshal.ReleaseComObject(pa);
-                pa = null;
+                if (propertyAccessor != null) Marshal.ReleaseComObject(propertyAccessor);
+                propertyAccessor = null;
             }
         }
 
@@ -974,8 +969,8 @@ namespace DallaZa
         {
             object result = null;
             NameSpace mapi = null;
-            Microsoft.Office.Interop.Outlook.MAPIFolder monitorFolder = null;
-            Microsoft.Office.Interop.Outlook.Items monitorItems = null;
+            MAPIFolder monitorFolder = null;
+            Items monitorItems = null;
             object newItem = null;
 
             try
@@ -996,14 +991,14 @@ namespace DallaZa
                 result.GetType().InvokeMember("MessageClass", BindingFlags.SetProperty, null, result, new object[] { messageClass });
                 result.GetType().InvokeMember("Save", BindingFlags.InvokeMethod, null, result, new object[0]);
 
-                object entryIDGetter = result.GetType().InvokeMember("EntryID", BindingFlags.GetProperty, null, result, new object[0]);
+                object entryID = result.GetType().InvokeMember("EntryID", BindingFlags.GetProperty, null, result, new object[0]);
 
                 if (result != null) Marshal.ReleaseComObject(result);
                 result = null;
 
-                if (entryIDGetter == null) return null;
+                if (entryID == null) return null;
 
-                newItem = mapi.GetItemFromID(entryIDGetter.ToString());
+                newItem = mapi.GetItemFromID(entryID.ToString());
 
                 if (newItem == null) return null;
 
@@ -1203,9 +1198,6 @@ namespace DallaZa
         {
             Category result = null;
             NameSpace mapi = null;
-            Accounts accounts = null;
-            Account account = null;
-            Store store = null;
             Categories categories = null;
 
             try
@@ -1264,12 +1256,6 @@ namespace DallaZa
             {
                 if (mapi != null) Marshal.ReleaseComObject(mapi);
                 mapi = null;
-                if (accounts != null) Marshal.ReleaseComObject(accounts);
-                accounts = null;
-                if (account != null) Marshal.ReleaseComObject(account);
-                account = null;
-                if (store != null) Marshal.ReleaseComObject(store);
-                store = null;
                 if (categories != null) Marshal.ReleaseComObject(categories);
                 categories = null;
             }

@@ -29,7 +29,7 @@ namespace DallaZa
 
         // Calls predicate for each child window of handle (all descendants when recursive, else direct children)
         // until it answers true; returns whether it did.
-        public static bool EnunWindowsEx(IntPtr handle, bool recursive, Func<WindowInfo, bool> predicate)
+        public static bool EnumWindowsEx(IntPtr handle, bool recursive, Func<WindowInfo, bool> predicate)
         {
             bool found = false;
             EnumWindowsProc callback = (hWnd, lParam) =>

@@ -168,8 +168,7 @@ namespace DallaZa
 
             try
             {
-                Type objClassType;
-                objClassType = Type.GetTypeFromProgID("Word.Application", false);
+                Type wordType = Type.GetTypeFromProgID("Word.Application", false);
 
                 try
                 {
@@ -182,7 +181,7 @@ namespace DallaZa
                 {
                     try
                     {
-                        application = Activator.CreateInstance(objClassType);
+                        application = Activator.CreateInstance(wordType);
                         closeApplicationOnFinish = true;
                     }
                     catch (Exception)
@@ -297,18 +296,18 @@ namespace DallaZa
 
                 commentPart.Comments.Save();
 
-                var mainPart = document.MainDocumentPart.Document;
+                var mainDocument = document.MainDocumentPart.Document;
                 
-                foreach (var commentRangeStart in mainPart.Descendants<DocumentFormat.OpenXml.Wordprocessing.CommentRangeStart>().Where(c => commentIds.Contains(c.Id.Value)).ToList())
+                foreach (var commentRangeStart in mainDocument.Descendants<DocumentFormat.OpenXml.Wordprocessing.CommentRangeStart>().Where(c => commentIds.Contains(c.Id.Value)).ToList())
                     commentRangeStart.Remove();
 
-                foreach (var commentEnd in mainPart.Descendants<DocumentFormat.OpenXml.Wordprocessing.CommentRangeEnd>().Where(c => commentIds.Contains(c.Id.Value)).ToList())
+                foreach (var commentEnd in mainDocument.Descendants<DocumentFormat.OpenXml.Wordprocessing.CommentRangeEnd>().Where(c => commentIds.Contains(c.Id.Value)).ToList())
                     commentEnd.Remove();
 
-                foreach (var commentReference in mainPart.Descendants<DocumentFormat.OpenXml.Wordprocessing.CommentReference>().Where(c => commentIds.Contains(c.Id.Value)).ToList())
+                foreach (var commentReference in mainDocument.Descendants<DocumentFormat.OpenXml.Wordprocessing.CommentReference>().Where(c => commentIds.Contains(c.Id.Value)).ToList())
                     commentReference.Remove();
 
-                mainPart.Save();
+                mainDocument.Save();
             }
             catch (Exception ex)
             {
@@ -513,9 +512,7 @@ namespace DallaZa
 
         public string GetContentType()
         {
-            string result = Utils.GetContentType(this.FileName);
-
-            return result;
+            return Utils.GetContentType(this.FileName);
         }
 
         public byte[] GetFormData(out string contentType)
@@ -524,10 +521,10 @@ namespace DallaZa
 
             values["document[clear_metadata]"] = this.ClearMetadata ? "true" : "false";
 
-            string file_name = Utils.GetContentType(this.FileName);
+            string fileContentType = Utils.GetContentType(this.FileName);
 
-            if (string.IsNullOrEmpty(file_name))
-                file_name = "application/octet-stream";
+            if (string.IsNullOrEmpty(fileContentType))
+                fileContentType = "application/octet-stream";
 
             string boundary = string.Format("-------------------------{0}", DateTime.Now.Ticks.ToString("x", System.Globalization.CultureInfo.InvariantCulture));
             contentType = string.Format("multipart/form-data; boundary={0}", boundary);
@@ -539,7 +536,7 @@ namespace DallaZa
             stringHeader.AppendFormat("Content-Disposition: form-data; name=\"{0}\"; {1}\r\n",
                 "document[file]", string.Format(System.Globalization.CultureInfo.InvariantCulture, "filename=\"{0}\"", Uri.EscapeDataString(this.FileName)));
             stringHeader.AppendFormat("Content-Type: {0}\r\n\r\n",
-                file_name);
+                fileContentType);
 
             stringFooter.Append("\r\n");
 
@@ -563,9 +560,7 @@ namespace DallaZa
             byte[] header = Encoding.UTF8.GetBytes(stringHeader.ToString());
             byte[] footer = Encoding.UTF8.GetBytes(stringFooter.ToString());
 
-            byte[] result = header.Concat(this.Bytes).Concat(footer).ToArray();
-
-            return result;
+            return header.Concat(this.Bytes).Concat(footer).ToArray();
         }
     }
 }

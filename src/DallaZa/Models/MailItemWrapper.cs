@@ -6,6 +6,7 @@ using Newtonsoft.Json;
 using System.Threading;
 using System.Windows.Forms;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 using DallaZa.WebService;
 
 namespace DallaZa
@@ -22,7 +23,7 @@ namespace DallaZa
       public List<RecipientWrapper> Recipients { get; set; }
       public List<AttachmentWrapper> Attachments { get; set; }
       public string RecipientsListID { get; set; }
-      public List<DallaZa.WebService.CollaboratorResult> Collaborators { get; set; }
+      public List<CollaboratorResult> Collaborators { get; set; }
       public string CourtFileNumber { get; set; }
       public string CaseName { get; set; }
       public string InternalCaseNumber { get; set; }
@@ -84,7 +85,7 @@ namespace DallaZa
          EnableReplies = false;
          DocumentsExpiration = 0;
          FutureSendDate = DateTime.MinValue;
-         SendingLanguage = DallaZa.SendingLanguage.None;
+         SendingLanguage = SendingLanguage.None;
       }
 
       #region save/load
@@ -176,9 +177,9 @@ namespace DallaZa
             else if (Status == MailItemStatus.File)
                result = file();
 
-            if (result.Successfull)
+            if (result.Successful)
             {
-               AddinManager.Log.AddMessage("  MailItemWrapper.Process result.Successfull");
+               AddinManager.Log.AddMessage("  MailItemWrapper.Process result.Successful");
                SetState(Utils.GetCompleteStatus(Status));
                AddinManager.Log.AddMessage("  MailItemWrapper.Process SetState new complete");
 
@@ -192,8 +193,8 @@ namespace DallaZa
             {
                AddinManager.Log.AddMessage("  MailItemWrapper.Process ###result.Error### - " + result.Errors);
 
-               IntPtr errMsgPtr = System.Runtime.InteropServices.Marshal.StringToHGlobalAuto(result.Errors);
-               IntPtr entryIDPtr = System.Runtime.InteropServices.Marshal.StringToHGlobalAuto(EntryID);
+               IntPtr errMsgPtr = Marshal.StringToHGlobalAuto(result.Errors);
+               IntPtr entryIDPtr = Marshal.StringToHGlobalAuto(EntryID);
 
                Utils.CurrentModule.SendMessage(WM_PROCESSING_ERROR, errMsgPtr, entryIDPtr);
             }
@@ -228,7 +229,7 @@ namespace DallaZa
       {
          try
          {
-            IntPtr entryIDPtr = System.Runtime.InteropServices.Marshal.StringToHGlobalAuto(EntryID);
+            IntPtr entryIDPtr = Marshal.StringToHGlobalAuto(EntryID);
             Utils.CurrentModule.SendMessage(WM_SET_ITEM_STATUS, entryIDPtr, new IntPtr((int)state));
          }
          catch (ThreadAbortException) { }
@@ -242,8 +243,8 @@ namespace DallaZa
       {
          try
          {
-            IntPtr entryIDPtr = System.Runtime.InteropServices.Marshal.StringToHGlobalAuto(EntryID);
-            IntPtr resultIDPtr = System.Runtime.InteropServices.Marshal.StringToHGlobalAuto(resultID);
+            IntPtr entryIDPtr = Marshal.StringToHGlobalAuto(EntryID);
+            IntPtr resultIDPtr = Marshal.StringToHGlobalAuto(resultID);
             Utils.CurrentModule.SendMessage(WM_SET_RESULT_ID, entryIDPtr, resultIDPtr);
          }
          catch (ThreadAbortException) { }
@@ -286,7 +287,7 @@ namespace DallaZa
                   ProgressForm.ShowProgress(getActivityName(), attachment.FileName);
                   
                   AddinManager.Log.AddMessage("        MailItemWrapper.uploadAttachments.PostDocumentWithAzure");
-                  DocumentsResult result = DallaZa.WebService.WebServiceClient.PostDocumentWithAzure(attachment);
+                  DocumentsResult result = WebServiceClient.PostDocumentWithAzure(attachment);
 
                   if (result == null || String.IsNullOrEmpty(result.ID))
                   {
@@ -328,9 +329,9 @@ namespace DallaZa
 
       #region share
 
-      private DallaZa.WebService.SharingsParams getSharingsParams()
+      private SharingsParams getSharingsParams()
       {
-         DallaZa.WebService.SharingsParams sharingsParams = new DallaZa.WebService.SharingsParams();
+         SharingsParams sharingsParams = new SharingsParams();
 
          sharingsParams.sharing.enable_replies = EnableReplies;
          sharingsParams.sharing.documents_expiration = DocumentsExpiration;
@@ -385,12 +386,12 @@ namespace DallaZa
 
          if (FutureSendDate != DateTime.MinValue) sharingsParams.sharing.future_send_date = FutureSendDate;
 
-         if (SendingLanguage == DallaZa.SendingLanguage.En)
+         if (SendingLanguage == SendingLanguage.En)
          {
             sharingsParams.sharing.enable_french_only = false;
             sharingsParams.sharing.enable_english_only = true;
          }
-         else if (SendingLanguage == DallaZa.SendingLanguage.Fr)
+         else if (SendingLanguage == SendingLanguage.Fr)
          {
             sharingsParams.sharing.enable_french_only = true;
             sharingsParams.sharing.enable_english_only = false;
@@ -419,13 +420,13 @@ namespace DallaZa
             }
 
             AddinManager.Log.AddMessage("      MailItemWrapper.share.WebServiceClient.Share started");
-            SharingsResult sharingsResult = DallaZa.WebService.WebServiceClient.Share(getSharingsParams());
+            SharingsResult sharingsResult = WebServiceClient.Share(getSharingsParams());
 
             if (sharingsResult == null)
             {
                AddinManager.Log.AddMessage("      MailItemWrapper.share.WebServiceClient.Share ###result = null###");
 
-               String wsError = DallaZa.WebService.WebServiceClient.GetLastError();
+               String wsError = WebServiceClient.GetLastError();
 
                if (!string.IsNullOrEmpty(wsError))
                {
@@ -450,7 +451,7 @@ namespace DallaZa
             setResultID(sharingsResult.ID);
             AddinManager.Log.AddMessage("    MailItemWrapper.share.setResultID done");
 
-            result.Successfull = true;
+            result.Successful = true;
             return result;
          }
          catch (ThreadAbortException ) 
@@ -470,9 +471,9 @@ namespace DallaZa
 
       #region serve
 
-      private DallaZa.WebService.ServingsParams getServingsParams()
+      private ServingsParams getServingsParams()
       {
-         DallaZa.WebService.ServingsParams servingsParameters = new ServingsParams();
+         ServingsParams servingsParameters = new ServingsParams();
 
          servingsParameters.serving.court_file_number = CourtFileNumber;
          servingsParameters.serving.internal_file_number = InternalCaseNumber;
@@ -536,12 +537,12 @@ namespace DallaZa
             servingsParameters.serving.collaborator_user_ids = new List<string>(Collaborators.Select(x => x.id));
          }
 
-         if (SendingLanguage == DallaZa.SendingLanguage.En)
+         if (SendingLanguage == SendingLanguage.En)
          {
             servingsParameters.serving.enable_french_only = false;
             servingsParameters.serving.enable_english_only = true;
          }
-         else if (SendingLanguage == DallaZa.SendingLanguage.Fr)
+         else if (SendingLanguage == SendingLanguage.Fr)
          {
             servingsParameters.serving.enable_french_only = true;
             servingsParameters.serving.enable_english_only = false;
@@ -567,12 +568,12 @@ namespace DallaZa
                return result;
             }
 
-            ServingsResult servingsResult = DallaZa.WebService.WebServiceClient.Serve(getServingsParams());
+            ServingsResult servingsResult = WebServiceClient.Serve(getServingsParams());
 
             if(servingsResult == null)
             {
                
-               String wsError = DallaZa.WebService.WebServiceClient.GetLastError();
+               String wsError = WebServiceClient.GetLastError();
 
                if (!string.IsNullOrEmpty(wsError))
                {
@@ -595,7 +596,7 @@ namespace DallaZa
 
             setResultID(servingsResult.ID);
 
-            result.Successfull = true;
+            result.Successful = true;
             return result;
          }
          catch (ThreadAbortException) { }
@@ -611,9 +612,9 @@ namespace DallaZa
 
       #region consent
 
-      private DallaZa.WebService.ConsentRequestsParams getConsentParams()
+      private ConsentRequestsParams getConsentParams()
       {
-         DallaZa.WebService.ConsentRequestsParams consentParameters = new ConsentRequestsParams();
+         ConsentRequestsParams consentParameters = new ConsentRequestsParams();
 
          consentParameters.consent_request.court_file_number = CourtFileNumber;
          consentParameters.consent_request.internal_file_number = InternalCaseNumber;
@@ -680,12 +681,12 @@ namespace DallaZa
             consentParameters.consent_request.collaborator_user_ids = new List<string>(Collaborators.Select(x => x.id));
          }
 
-         if (SendingLanguage == DallaZa.SendingLanguage.En)
+         if (SendingLanguage == SendingLanguage.En)
          {
             consentParameters.consent_request.enable_french_only = false;
             consentParameters.consent_request.enable_english_only = true;
          }
-         else if (SendingLanguage == DallaZa.SendingLanguage.Fr)
+         else if (SendingLanguage == SendingLanguage.Fr)
          {
             consentParameters.consent_request.enable_french_only = true;
             consentParameters.consent_request.enable_english_only = false;
@@ -711,11 +712,11 @@ namespace DallaZa
                return result;
             }
 
-            ConsentRequestsResult consentResult = DallaZa.WebService.WebServiceClient.Consent(getConsentParams());
+            ConsentRequestsResult consentResult = WebServiceClient.Consent(getConsentParams());
 
             if(consentResult == null)
             {
-               String wsError = DallaZa.WebService.WebServiceClient.GetLastError();
+               String wsError = WebServiceClient.GetLastError();
 
                if (!string.IsNullOrEmpty(wsError))
                {
@@ -738,7 +739,7 @@ namespace DallaZa
 
             setResultID(consentResult.ID);
 
-            result.Successfull = true;
+            result.Successful = true;
             return result;
          }
          catch (ThreadAbortException) { }
@@ -754,9 +755,9 @@ namespace DallaZa
 
       #region file
 
-      private DallaZa.WebService.FilingsParams getFilingsParams()
+      private FilingsParams getFilingsParams()
       {
-         DallaZa.WebService.FilingsParams filingParams = new FilingsParams();
+         FilingsParams filingParams = new FilingsParams();
 
          filingParams.filing.court_file_number = CourtFileNumber;
          filingParams.filing.internal_file_number = InternalCaseNumber;
@@ -818,11 +819,11 @@ namespace DallaZa
                return result;
             }
 
-            FilingsResult filingResult = DallaZa.WebService.WebServiceClient.File(getFilingsParams());
+            FilingsResult filingResult = WebServiceClient.File(getFilingsParams());
 
             if (filingResult == null)
             {
-               String wsError = DallaZa.WebService.WebServiceClient.GetLastError();
+               String wsError = WebServiceClient.GetLastError();
 
                if (!string.IsNullOrEmpty(wsError))
                {
@@ -845,7 +846,7 @@ namespace DallaZa
 
             setResultID(filingResult.ID);
 
-            result.Successfull = true;
+            result.Successful = true;
             return result;
          }
          catch (ThreadAbortException) { }

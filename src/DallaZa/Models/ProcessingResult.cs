@@ -2,7 +2,7 @@ namespace DallaZa
 {
     public class ProcessingResult
     {
-        public bool Successfull { get; set; }
+        public bool Successful { get; set; }
         public string Errors { get; set; }
     }
 }
