@@ -1,4 +1,4 @@
-// The add-in form's jobs: sign-in, recipient lists, PINs, collaborators, attachments, tags, fields, reading pane, each started
+// The add-in form's features: sign-in, recipient lists, PINs, collaborators, attachments, tags, fields, reading pane, each started
 // from its button, read back from the web-service stand-in and the stand-in Outlook's items.
 using System;
 using System.Linq;
@@ -153,11 +153,11 @@ namespace DallaZa.Tests
                 OutlookMailItem item = ItemOf(window);
                 string name = "Team " + Guid.NewGuid().ToString("N").Substring(0, 8);
                 Ui.Run(() => window.ToBox.Text = "alice@example.com; bob@example.com");
-                Press(form, "buttonSaveRecipients");
+                Press(form, "buttonEditRecipients");
                 RecipientsForm recipients = Ui.Window<RecipientsForm>();
                 Assert.False(Ui.Run(() => recipients.Control<TextBox>("tbPIN").Enabled)); // PINs only with secure transfer
                 Ui.Run(() => { recipients.Close(); form.Control<CheckBox>("checkBoxSecure").Checked = true; });
-                Press(form, "buttonSaveRecipients");
+                Press(form, "buttonEditRecipients");
                 recipients = Ui.Window<RecipientsForm>();
                 Assert.True(Ui.Run(() => recipients.Control<TextBox>("tbPIN").Enabled));
                 Ui.Run(() =>

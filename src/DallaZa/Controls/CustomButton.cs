@@ -7,7 +7,7 @@ namespace DallaZa
     public class CustomButton : Button
     {
         private Image image;
-        private Image highlitedImage;
+        private Image highlightedImage;
         private bool mouseOver;
 
         public new Image Image
@@ -16,15 +16,15 @@ namespace DallaZa
             set { image = value; updateImage(); }
         }
 
-        public Image HighlitedImage
+        public Image HighlightedImage
         {
-            get { return highlitedImage; }
-            set { highlitedImage = value; updateImage(); }
+            get { return highlightedImage; }
+            set { highlightedImage = value; updateImage(); }
         }
 
         private void updateImage()
         {
-            base.Image = mouseOver && highlitedImage != null ? highlitedImage : image;
+            base.Image = mouseOver && highlightedImage != null ? highlightedImage : image;
             this.TextImageRelation = base.Image != null ? TextImageRelation.ImageAboveText : TextImageRelation.Overlay;
         }
 

@@ -25,12 +25,12 @@ namespace DallaZa
         private List<AttachmentWrapper> attachments = null;
         private bool selfChange = false;
         private bool _dragOver = false;
-        public DallaZa.MailItemStatus Status = DallaZa.MailItemStatus.None;
+        public MailItemStatus Status = MailItemStatus.None;
 
-        public DallaZa.WebService.RecipientListResult recipientsList = null;
+        public RecipientListResult recipientsList = null;
         private string pin = null;
         private Dictionary<string, string> recipientPins = null;
-        public List<DallaZa.WebService.CollaboratorResult> collaborators = null;
+        public List<CollaboratorResult> collaborators = null;
 
         private OutlookItemEventsClass itemEvents = null;
 
@@ -45,7 +45,7 @@ namespace DallaZa
             }
         }
 
-        public DallaZa.WebService.RecipientListResult RecipientsList { get => recipientsList; set => recipientsList = value; }
+        public RecipientListResult RecipientsList { get => recipientsList; set => recipientsList = value; }
         public string PIN { get => pin; set => pin = value; }
         public Dictionary<string, string> RecipientPINs { get => recipientPins; set => recipientPins = value; }
 
@@ -78,51 +78,51 @@ namespace DallaZa
             }
         }
 
-        public DallaZa.WebService.CourthouseResult Courthouse
+        public CourthouseResult Courthouse
         {
             get
             {
                 if (this.cbCourthouse.SelectedItem == null)
                     return null;
-                return this.cbCourthouse.SelectedItem as DallaZa.WebService.CourthouseResult;
+                return this.cbCourthouse.SelectedItem as CourthouseResult;
             }
             set
             {
-                int num = this.cbCourthouse.Items.IndexOf((object)value);
-                if (num >= 0)
+                int index = this.cbCourthouse.Items.IndexOf(value);
+                if (index >= 0)
                 {
-                    this.cbCourthouse.SelectedIndex = num;
+                    this.cbCourthouse.SelectedIndex = index;
                 }
                 else
                 {
-                    num = this.cbCourthouse.Items.Add((object)value);
+                    index = this.cbCourthouse.Items.Add(value);
                     this.selfChange = true;
-                    this.cbCourthouse.SelectedIndex = num;
+                    this.cbCourthouse.SelectedIndex = index;
                     this.selfChange = false;
                 }
             }
         }
 
-        public DallaZa.WebService.FilingMethodResult FilingMethod
+        public FilingMethodResult FilingMethod
         {
             get
             {
                 if (this.cbFilingMethod.SelectedItem == null)
                     return null;
-                return this.cbFilingMethod.SelectedItem as DallaZa.WebService.FilingMethodResult;
+                return this.cbFilingMethod.SelectedItem as FilingMethodResult;
             }
             set
             {
-                int num = this.cbFilingMethod.Items.IndexOf((object)value);
-                if (num >= 0)
+                int index = this.cbFilingMethod.Items.IndexOf(value);
+                if (index >= 0)
                 {
-                    this.cbFilingMethod.SelectedIndex = num;
+                    this.cbFilingMethod.SelectedIndex = index;
                 }
                 else
                 {
-                    num = this.cbFilingMethod.Items.Add((object)value);
+                    index = this.cbFilingMethod.Items.Add(value);
                     this.selfChange = true;
-                    this.cbFilingMethod.SelectedIndex = num;
+                    this.cbFilingMethod.SelectedIndex = index;
                     this.selfChange = false;
                 }
             }
@@ -345,7 +345,7 @@ namespace DallaZa
             this.bSaveAddinLog.Text = strings.ButtonSaveLog;
             this.labelEditRecipients.Text = strings.LabelEditRecipients;
             this.labelSelectRecipients.Text = strings.LabelSelectRecipients;
-            this.buttonSaveRecipients.Text = strings.ButtonEditRecipients;
+            this.buttonEditRecipients.Text = strings.ButtonEditRecipients;
             this.buttonLoadRecipients.Text = strings.ButtonLoadRecipients;
             this.buttonCollaborators.Text = strings.ButtonSelectCollaborators;
             this.labelCollaborators.Text = string.Empty;
@@ -362,7 +362,7 @@ namespace DallaZa
             this.buttonFile.Text = MSOUtils.GetLabel("SendDefault", "Send");
             Image img = MSOUtils.GetImage("SendDefault", 32);
             this.buttonFile.Image = img;
-            this.buttonFile.HighlitedImage = img;
+            this.buttonFile.HighlightedImage = img;
             this.checkBoxSecure.Text = strings.CheckBoxSecureTransfer;
             this.checkBoxShowInternal.Text = strings.CheckBoxShowInternal;
             this.labelClientNumber.Text = strings.LabelClientNumber;
@@ -514,17 +514,17 @@ namespace DallaZa
 
                 string serializedPins = string.Empty;
                 if (this.RecipientPINs != null && this.RecipientPINs.Count > 0)
-                    serializedPins = JsonConvert.SerializeObject(this.RecipientPINs, Newtonsoft.Json.Formatting.None);
+                    serializedPins = JsonConvert.SerializeObject(this.RecipientPINs, Formatting.None);
                 OutlookUtils.AddUserProperty(comObject, "Evtenix-pins", serializedPins);
 
                 string serializedAttachments = string.Empty;
                 if (this.attachments != null && attachments.Count > 0)
-                    serializedAttachments = JsonConvert.SerializeObject(this.attachments, Newtonsoft.Json.Formatting.None);
+                    serializedAttachments = JsonConvert.SerializeObject(this.attachments, Formatting.None);
                 OutlookUtils.AddUserProperty(comObject, "Evtenix-attachments", serializedAttachments);
 
                 string serializedCollaborators = string.Empty;
                 if (this.collaborators != null && collaborators.Count > 0)
-                    serializedCollaborators = JsonConvert.SerializeObject(this.collaborators, Newtonsoft.Json.Formatting.None);
+                    serializedCollaborators = JsonConvert.SerializeObject(this.collaborators, Formatting.None);
                 OutlookUtils.AddUserProperty(comObject, "Evtenix-collaborators", serializedCollaborators);
 
                 if (this.Status == MailItemStatus.File)
@@ -546,79 +546,79 @@ namespace DallaZa
         {
             this.selfChange = true;
 
-            object recipientId = OutlookUtils.GetUserProperty(item, "Evtenix-recipients-list-id");
-            if (recipientId != null && !string.IsNullOrEmpty(recipientId.ToString()))
-                this.RecipientsList = new RecipientListResult(recipientId.ToString());
+            string recipientId = OutlookUtils.GetUserProperty(item, "Evtenix-recipients-list-id");
+            if (recipientId != null && !string.IsNullOrEmpty(recipientId))
+                this.RecipientsList = new RecipientListResult(recipientId);
             this.CourtFileNumber = OutlookUtils.GetUserProperty(item, "Evtenix-court-number");
             this.CaseName = OutlookUtils.GetUserProperty(item, "Evtenix-case-name");
             this.InternalCaseNumber = OutlookUtils.GetUserProperty(item, "Evtenix-internal-number");
             this.SenderName = OutlookUtils.GetUserProperty(item, "Evtenix-sender-full-name");
-            object courthouseId = OutlookUtils.GetUserProperty(item, "Evtenix-courthouse-id");
-            object courthouseName = OutlookUtils.GetUserProperty(item, "Evtenix-courthouse-name");
+            string courthouseId = OutlookUtils.GetUserProperty(item, "Evtenix-courthouse-id");
+            string courthouseName = OutlookUtils.GetUserProperty(item, "Evtenix-courthouse-name");
             if (courthouseId != null && courthouseName != null)
-                this.Courthouse = new DallaZa.WebService.CourthouseResult(courthouseId.ToString(), courthouseName.ToString());
-            object filingMethodId = OutlookUtils.GetUserProperty(item, "Evtenix-filingmethod-id");
-            object filingMethodName = OutlookUtils.GetUserProperty(item, "Evtenix-filingmethod-name");
+                this.Courthouse = new CourthouseResult(courthouseId, courthouseName);
+            string filingMethodId = OutlookUtils.GetUserProperty(item, "Evtenix-filingmethod-id");
+            string filingMethodName = OutlookUtils.GetUserProperty(item, "Evtenix-filingmethod-name");
             if (filingMethodId != null && filingMethodName != null)
-                this.FilingMethod = new DallaZa.WebService.FilingMethodResult(filingMethodId.ToString(), filingMethodName.ToString());
-            object pickupDocument = OutlookUtils.GetUserProperty(item, "Evtenix-pickup-document");
-            this.PickupDocument = pickupDocument != null && pickupDocument.ToString() == "true";
+                this.FilingMethod = new FilingMethodResult(filingMethodId, filingMethodName);
+            string pickupDocument = OutlookUtils.GetUserProperty(item, "Evtenix-pickup-document");
+            this.PickupDocument = pickupDocument != null && pickupDocument == "true";
             this.PickupAddress = OutlookUtils.GetUserProperty(item, "Evtenix-pickupaddress-name");
             this.PickupCity = OutlookUtils.GetUserProperty(item, "Evtenix-pickupcity-name");
             this.PickupPostalCode = OutlookUtils.GetUserProperty(item, "Evtenix-pickuppostalcode-name");
-            object secureTransfer = OutlookUtils.GetUserProperty(item, "Evtenix-secure-transfer");
-            this.SecureTransfer = secureTransfer != null && secureTransfer.ToString() == "true";
+            string secureTransfer = OutlookUtils.GetUserProperty(item, "Evtenix-secure-transfer");
+            this.SecureTransfer = secureTransfer != null && secureTransfer == "true";
             PIN = OutlookUtils.GetUserProperty(item, "Evtenix-secure-pin");
-            object showInternalNumber = OutlookUtils.GetUserProperty(item, "Evtenix-show-internal-file-number");
-            this.ShowInternalFileNumber = showInternalNumber != null && showInternalNumber.ToString() == "true";
+            string showInternalNumber = OutlookUtils.GetUserProperty(item, "Evtenix-show-internal-file-number");
+            this.ShowInternalFileNumber = showInternalNumber != null && showInternalNumber == "true";
             this.ClientNumber = OutlookUtils.GetUserProperty(item, "Evtenix-client-number");
             this.LawyerNumber = OutlookUtils.GetUserProperty(item, "Evtenix-lawyer-number");
-            object enableReplies = OutlookUtils.GetUserProperty(item, "Evtenix-enable-replies");
-            this.EnableReplies = enableReplies != null && enableReplies.ToString() == "true";
-            object futureSendDateKey = OutlookUtils.GetUserProperty(item, "Evtenix-future-send-date");
-            if (futureSendDateKey != null && !string.IsNullOrEmpty(futureSendDateKey.ToString()))
+            string enableReplies = OutlookUtils.GetUserProperty(item, "Evtenix-enable-replies");
+            this.EnableReplies = enableReplies != null && enableReplies == "true";
+            string savedFutureSendDate = OutlookUtils.GetUserProperty(item, "Evtenix-future-send-date");
+            if (savedFutureSendDate != null && !string.IsNullOrEmpty(savedFutureSendDate))
             {
                 checkBoxFutureSendDate.Checked = true;
-                FutureSendDate = Utils.StringToDate(futureSendDateKey.ToString());
+                FutureSendDate = Utils.StringToDate(savedFutureSendDate);
             }
             else
             {
                 checkBoxFutureSendDate.Checked = false;
                 FutureSendDate = DateTime.Now.Date.AddHours(DateTime.Now.Hour + 2);
             }
-            object docExpiration = OutlookUtils.GetUserProperty(item, "Evtenix-documents-expiration");
+            string docExpiration = OutlookUtils.GetUserProperty(item, "Evtenix-documents-expiration");
             try { DocumentsExpiration = docExpiration == null ? 0 : Convert.ToInt32(docExpiration); }
             catch (Exception) { }
-            object sendingLanguage = OutlookUtils.GetUserProperty(item, "Evtenix-sending-language");
-            if (sendingLanguage != null && !string.IsNullOrEmpty(sendingLanguage.ToString()))
+            string sendingLanguage = OutlookUtils.GetUserProperty(item, "Evtenix-sending-language");
+            if (sendingLanguage != null && !string.IsNullOrEmpty(sendingLanguage))
                 this.SendingLanguage = (SendingLanguage)Convert.ToInt32(sendingLanguage);
             else
                 this.SendingLanguage = SendingLanguage.None;
 
             this.RecipientPINs = null;
-            object pinsObject = OutlookUtils.GetUserProperty(item, "Evtenix-pins");
-            try { this.RecipientPINs = JsonConvert.DeserializeObject<Dictionary<string, string>>(pinsObject.ToString()); }
+            string serializedPins = OutlookUtils.GetUserProperty(item, "Evtenix-pins");
+            try { this.RecipientPINs = JsonConvert.DeserializeObject<Dictionary<string, string>>(serializedPins); }
             catch (Exception) { }
 
             this.Collaborators = null;
-            object collaboratorsObject = OutlookUtils.GetUserProperty(item, "Evtenix-collaborators");
-            try { this.Collaborators = JsonConvert.DeserializeObject<List<DallaZa.WebService.CollaboratorResult>>(collaboratorsObject.ToString()); }
+            string serializedCollaborators = OutlookUtils.GetUserProperty(item, "Evtenix-collaborators");
+            try { this.Collaborators = JsonConvert.DeserializeObject<List<CollaboratorResult>>(serializedCollaborators); }
             catch (Exception) { }
 
             this.attachments = null;
-            object attachmentsObject = OutlookUtils.GetUserProperty(item, "Evtenix-attachments");
-            if (attachmentsObject != null && !string.IsNullOrEmpty(attachmentsObject.ToString()))
+            string serializedAttachments = OutlookUtils.GetUserProperty(item, "Evtenix-attachments");
+            if (serializedAttachments != null && !string.IsNullOrEmpty(serializedAttachments))
             {
-                try { attachments = JsonConvert.DeserializeObject<List<AttachmentWrapper>>(attachmentsObject.ToString()); }
+                try { attachments = JsonConvert.DeserializeObject<List<AttachmentWrapper>>(serializedAttachments); }
                 catch (Exception) { }
                 if (attachments == null)
                 {
                     try
                     {
-                        string[] names = attachmentsObject.ToString().Split(new string[] { ", " }, StringSplitOptions.RemoveEmptyEntries);
+                        string[] names = serializedAttachments.Split(new string[] { ", " }, StringSplitOptions.RemoveEmptyEntries);
                         attachments = new List<AttachmentWrapper>();
-                        foreach (var item1 in names)
-                            attachments.Add(new AttachmentWrapper(item1, item1, 0, false, false));
+                        foreach (var name in names)
+                            attachments.Add(new AttachmentWrapper(name, name, 0, false, false));
                     }
                     catch (Exception) { }
                 }
@@ -693,7 +693,7 @@ namespace DallaZa
             finally
             {
                 if (recipients != null)
-                    Marshal.ReleaseComObject((object)recipients);
+                    Marshal.ReleaseComObject(recipients);
                 recipients = null;
             }
             return 0;
@@ -702,7 +702,6 @@ namespace DallaZa
         public bool Check()
         {
             object comObject = null;
-            Recipients recipients = null;
             try
             {
                 comObject = this.GetItem();
@@ -716,16 +715,16 @@ namespace DallaZa
                         Messages.ShowWarning(strings.WarningSelectFutureDate);
                         return false;
                     }
-                    int recipentCheck = checkRecipients(comObject);
-                    if (recipentCheck == 1)
+                    int recipientCheck = checkRecipients(comObject);
+                    if (recipientCheck == 1)
                         return false;
-                    else if (recipentCheck == 2)
+                    else if (recipientCheck == 2)
                     {
                         Messages.ShowWarning(strings.WarningFillAllNames);
                         if (!this.editRecipients())
                             return false;
                     }
-                    else if (recipentCheck == 3)
+                    else if (recipientCheck == 3)
                     {
                         Messages.ShowWarning(strings.WarningFillPIN);
                         if (!this.editRecipients(true))
@@ -775,19 +774,16 @@ namespace DallaZa
                 if (comObject != null)
                     Marshal.ReleaseComObject(comObject);
                 comObject = null;
-                if (recipients != null)
-                    Marshal.ReleaseComObject((object)recipients);
-                recipients = null;
             }
             return true;
         }
 
-        public void UpdateInfo(DallaZa.MailItemStatus status)
+        public void UpdateInfo(MailItemStatus status)
         {
-            this.UpdateInfo((object)null, status);
+            this.UpdateInfo(null, status);
         }
 
-        public void UpdateInfo(object item, DallaZa.MailItemStatus status)
+        public void UpdateInfo(object item, MailItemStatus status)
         {
             this.Status = status;
             bool releaseComObject = false;
@@ -828,9 +824,8 @@ namespace DallaZa
         private int getHeight()
         {
             int panelBottom = 0;
-            foreach (var c in panelMain.Controls)
+            foreach (Control control in panelMain.Controls)
             {
-                Control control = c as Control;
                 if (control.Visible && control.Top + control.Height > panelBottom)
                     panelBottom = control.Top + control.Height;
             }
@@ -891,13 +886,13 @@ namespace DallaZa
                 }
 
                 buttonLoadRecipients.Width = Utils.GetStringWidth(buttonLoadRecipients, buttonLoadRecipients.Text) + 24;
-                buttonSaveRecipients.Width = buttonLoadRecipients.Width;
+                buttonEditRecipients.Width = buttonLoadRecipients.Width;
                 buttonCollaborators.Width = buttonLoadRecipients.Width;
                 labelSelectRecipients.Left = buttonLoadRecipients.Right + 5;
                 labelEditRecipients.Left = labelSelectRecipients.Left;
 
                 panelDragInfo.Location = new Point(panelRecipients.Left + labelEditRecipients.Right + 40,
-                    Convert.ToInt32(panelRecipients.Top + (panelSecure.Bottom - panelRecipients.Top) / 2) - Convert.ToInt32(panelDragInfo.Height / 2) - 20);
+                    panelRecipients.Top + (panelSecure.Bottom - panelRecipients.Top) / 2 - panelDragInfo.Height / 2 - 20);
                 panelDragInfo.Size = new Size(this.Width - panelDragInfo.Left - panelMain.Padding.Left - 103, panelDragInfo.Height);
             }
             finally
@@ -991,14 +986,14 @@ namespace DallaZa
 
                 switch (status)
                 {
-                    case DallaZa.MailItemStatus.Consent:
-                    case DallaZa.MailItemStatus.ConsentInProgress:
-                    case DallaZa.MailItemStatus.ConsentDone:
+                    case MailItemStatus.Consent:
+                    case MailItemStatus.ConsentInProgress:
+                    case MailItemStatus.ConsentDone:
                         this.panelShowInternal.Visible = WebServiceClient.ShowInternalFileNumberInReport;
                         this.panelClientNumber.Visible = WebServiceClient.UseClientNumber;
                         this.panelLawyerNumber.Visible = WebServiceClient.UseLawyerNumber;
                         this.panelEnableReplies.Visible = WebServiceClient.EnableReplyTo;
-                        if (status == DallaZa.MailItemStatus.Consent)
+                        if (status == MailItemStatus.Consent)
                         {
                             this.panelSelectCollaborators.Visible = true;
                             this.panelRecipients.Visible = true;
@@ -1019,14 +1014,14 @@ namespace DallaZa
                             panelCaseInformation.Height = tbCaseName.Bottom + DPIUtils.GetSize(4);
                         }
                         break;
-                    case DallaZa.MailItemStatus.Serve:
-                    case DallaZa.MailItemStatus.Serving:
-                    case DallaZa.MailItemStatus.Served:
+                    case MailItemStatus.Serve:
+                    case MailItemStatus.Serving:
+                    case MailItemStatus.Served:
                         this.panelShowInternal.Visible = WebServiceClient.ShowInternalFileNumberInReport;
                         this.panelClientNumber.Visible = WebServiceClient.UseClientNumber;
                         this.panelLawyerNumber.Visible = WebServiceClient.UseLawyerNumber;
                         this.panelEnableReplies.Visible = WebServiceClient.EnableReplyTo;
-                        if (status == DallaZa.MailItemStatus.Serve)
+                        if (status == MailItemStatus.Serve)
                         {
                             this.panelSelectCollaborators.Visible = true;
                             this.panelRecipients.Visible = true;
@@ -1047,10 +1042,10 @@ namespace DallaZa
                             panelCaseInformation.Height = tbCaseName.Bottom + DPIUtils.GetSize(4);
                         }
                         break;
-                    case DallaZa.MailItemStatus.File:
-                    case DallaZa.MailItemStatus.Filling:
-                    case DallaZa.MailItemStatus.Filed:
-                        if (status == DallaZa.MailItemStatus.File)
+                    case MailItemStatus.File:
+                    case MailItemStatus.Filling:
+                    case MailItemStatus.Filed:
+                        if (status == MailItemStatus.File)
                         {
                             this.panelBody.Visible = this.Item.InspectorLayout == ADXOlInspectorLayout.ADX_OlInspectorRTFMail;
                             this.buttonFile.Visible = this.Item.InspectorLayout == ADXOlInspectorLayout.ADX_OlInspectorRTFMail;
@@ -1059,13 +1054,13 @@ namespace DallaZa
                         this.panelFileInformation.Visible = true;
                         this.panelSecure.Visible = false;
                         break;
-                    case DallaZa.MailItemStatus.Share:
-                    case DallaZa.MailItemStatus.Sharing:
-                    case DallaZa.MailItemStatus.Shared:
-                    case DallaZa.MailItemStatus.LargeShare:
-                    case DallaZa.MailItemStatus.LargeSharing:
-                    case DallaZa.MailItemStatus.LargeShared:
-                        if (status == DallaZa.MailItemStatus.Share || status == DallaZa.MailItemStatus.LargeShare)
+                    case MailItemStatus.Share:
+                    case MailItemStatus.Sharing:
+                    case MailItemStatus.Shared:
+                    case MailItemStatus.LargeShare:
+                    case MailItemStatus.LargeSharing:
+                    case MailItemStatus.LargeShared:
+                        if (status == MailItemStatus.Share || status == MailItemStatus.LargeShare)
                         {
                             this.panelRecipients.Visible = true;
                             this.panelDragInfo.Visible = true;
@@ -1113,7 +1108,7 @@ namespace DallaZa
                 if (recipients == null)
                     return;
                 OutlookUtils.RemoveAllRecipients(recipients);
-                foreach (DallaZa.WebService.RecipientResult recipient in listsForm.SelectedList.recipients)
+                foreach (RecipientResult recipient in listsForm.SelectedList.recipients)
                     OutlookUtils.AddRecipient(recipients, recipient.email, recipient.full_name);
                 this.RecipientsList = listsForm.SelectedList;
             }
@@ -1127,7 +1122,7 @@ namespace DallaZa
                     Marshal.ReleaseComObject(comObject);
                 comObject = null;
                 if (recipients != null)
-                    Marshal.ReleaseComObject((object)recipients);
+                    Marshal.ReleaseComObject(recipients);
                 recipients = null;
             }
         }
@@ -1173,7 +1168,7 @@ namespace DallaZa
                     OutlookUtils.AddUserProperty(comObject, "Evtenix-secure-pin", PIN);
                 string serializedPins = string.Empty;
                 if (RecipientPINs != null && RecipientPINs.Count > 0)
-                    serializedPins = JsonConvert.SerializeObject(this.RecipientPINs, Newtonsoft.Json.Formatting.None);
+                    serializedPins = JsonConvert.SerializeObject(this.RecipientPINs, Formatting.None);
                 OutlookUtils.AddUserProperty(comObject, "Evtenix-pins", serializedPins);
                 bool pinIsEmpty = false;
                 foreach (RecipientWrapper item in form.Recipients)
@@ -1220,15 +1215,15 @@ namespace DallaZa
 
         int getNewIndex()
         {
-            int num = 0;
+            int newIndex = 0;
             if (this.attachments == null)
-                return num;
+                return newIndex;
             foreach (AttachmentWrapper attachment in this.attachments)
             {
-                if (attachment.Index >= num)
-                    num = attachment.Index + 1;
+                if (attachment.Index >= newIndex)
+                    newIndex = attachment.Index + 1;
             }
-            return num;
+            return newIndex;
         }
 
         public void AddAttachments(string[] files)
@@ -1237,18 +1232,18 @@ namespace DallaZa
                 return;
             try
             {
-                Dictionary<string, string> dictionary = new Dictionary<string, string>();
-                foreach (var item in files)
+                Dictionary<string, string> filesByName = new Dictionary<string, string>();
+                foreach (var path in files)
                 {
-                    string name = System.IO.Path.GetFileName(item);
-                    if (dictionary.ContainsKey(name)) // a second file of that name goes in the next group
+                    string name = Path.GetFileName(path);
+                    if (filesByName.ContainsKey(name)) // a second file of that name goes in the next group
                     {
-                        addAttachments(dictionary);
-                        dictionary = new Dictionary<string, string>();
+                        addAttachments(filesByName);
+                        filesByName = new Dictionary<string, string>();
                     }
-                    dictionary.Add(name, item);
+                    filesByName.Add(name, path);
                 }
-                addAttachments(dictionary);
+                addAttachments(filesByName);
             }
             catch (Exception ex)
             {
@@ -1282,13 +1277,13 @@ namespace DallaZa
                 {
                     try
                     {
-                        string TemporaryFilePath = files[key];
-                        if (System.IO.File.Exists(TemporaryFilePath))
+                        string filePath = files[key];
+                        if (File.Exists(filePath))
                         {
                             if (attachments == null)
                                 attachments = new List<AttachmentWrapper>();
                             int index = getNewIndex();
-                            AttachmentWrapper newAttachment = new AttachmentWrapper(key, TemporaryFilePath, index, false, checkBoxClearMetadata.Checked);
+                            AttachmentWrapper newAttachment = new AttachmentWrapper(key, filePath, index, false, checkBoxClearMetadata.Checked);
                             attachments.Add(newAttachment);
                             attachmentsControl.Add(newAttachment);
                         }
@@ -1338,7 +1333,7 @@ namespace DallaZa
 
         public bool OnBeforeAttachmentAdd(object item, object attachment)
         {
-            if (this.Status == DallaZa.MailItemStatus.None)
+            if (this.Status == MailItemStatus.None)
                 return false;
             try
             {
@@ -1351,12 +1346,12 @@ namespace DallaZa
                     attachmentPath = attachment.GetType().InvokeMember("GetTemporaryFilePath", BindingFlags.InvokeMethod, null, attachment, new object[0]) as string;
                     if (!string.IsNullOrEmpty(attachmentPath))
                     {
-                        string ext = System.IO.Path.GetExtension(attachmentPath);
+                        string ext = Path.GetExtension(attachmentPath);
                         if (string.IsNullOrEmpty(ext))
                             ext = ".doc";
-                        string newFileName = System.Guid.NewGuid().ToString() + ext;
-                        string newFilePath = System.IO.Path.Combine(Utils.TempFolderPath, newFileName);
-                        System.IO.File.Copy(attachmentPath, newFilePath);
+                        string newFileName = Guid.NewGuid().ToString() + ext;
+                        string newFilePath = Path.Combine(Utils.TempFolderPath, newFileName);
+                        File.Copy(attachmentPath, newFilePath);
                         attachmentPath = newFilePath;
                     }
                 }
@@ -1404,33 +1399,33 @@ namespace DallaZa
             List<string> selectedNames = new List<string>();
             try
             {
-                string text = strings.LinkAttachmentsAll;
+                string linkText = strings.LinkAttachmentsAll;
                 if (this.attachments != null && this.attachments.Count > 0)
                 {
-                    bool flag1 = true;
-                    bool flag2 = true;
+                    bool allClearMetadata = true;
+                    bool noneClearMetadata = true;
                     foreach (AttachmentWrapper attachment in this.attachments)
                     {
                         if (!attachment.ClearMetadata)
-                            flag1 = false;
+                            allClearMetadata = false;
                         else
                         {
                             selectedNames.Add(attachment.FileName);
-                            flag2 = false;
+                            noneClearMetadata = false;
                         }
                     }
-                    if (!flag1)
+                    if (!allClearMetadata)
                     {
-                        text = strings.LinkAttachmentsSelected;
+                        linkText = strings.LinkAttachmentsSelected;
                         labelAttachmentsList.Text = string.Join(", ", selectedNames.ToArray());
                     }
-                    if (flag2)
+                    if (noneClearMetadata)
                     {
                         this.checkBoxClearMetadata.Checked = false;
-                        text = strings.LinkAttachmentsAll;
+                        linkText = strings.LinkAttachmentsAll;
                     }
                 }
-                this.linkSelectAttachments.Text = text;
+                this.linkSelectAttachments.Text = linkText;
                 setHeightAsync();
             }
             catch (Exception ex)
@@ -1439,8 +1434,8 @@ namespace DallaZa
             }
         }
 
-        private DallaZa.WebService.CourthouseResult savedCourthouse = null;
-        private DallaZa.WebService.FilingMethodResult savedFilingMethod = null;
+        private CourthouseResult savedCourthouse = null;
+        private FilingMethodResult savedFilingMethod = null;
 
         public void tryLoadFilingInformation()
         {
@@ -1449,29 +1444,29 @@ namespace DallaZa
             this.savedCourthouse = this.Courthouse;
             this.savedFilingMethod = this.FilingMethod;
             this.cbCourthouse.Items.Clear();
-            this.Courthouse = new DallaZa.WebService.CourthouseResult("-1", "loading...");
+            this.Courthouse = new CourthouseResult("-1", "loading...");
             this.cbFilingMethod.Items.Clear();
-            this.FilingMethod = new DallaZa.WebService.FilingMethodResult("-1", "loading...");
+            this.FilingMethod = new FilingMethodResult("-1", "loading...");
             WebServiceClient.OnGetCourthousesComplete += this.onGetCourthousesComplete;
             WebServiceClient.GetCourthousesAsync();
         }
 
-        private void onGetCourthousesComplete(object sender, DallaZa.WebService.CompleteEventArgs e)
+        private void onGetCourthousesComplete(object sender, CompleteEventArgs e)
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Delegate)new Action<object, DallaZa.WebService.CompleteEventArgs>(this.onGetCourthousesComplete), sender, e);
+                this.Invoke(new Action<object, CompleteEventArgs>(this.onGetCourthousesComplete), sender, e);
             }
             else
             {
                 WebServiceClient.OnGetCourthousesComplete -= this.onGetCourthousesComplete;
                 if (!e.Succeeded)
                     return;
-                if (!(e.Result is DallaZa.WebService.CourthousesResult))
+                if (!(e.Result is CourthousesResult))
                     return;
                 this.cbCourthouse.Items.Clear();
-                foreach (DallaZa.WebService.CourthouseResult courthouse in (e.Result as DallaZa.WebService.CourthousesResult).courthouses)
-                    this.cbCourthouse.Items.Add((object)courthouse);
+                foreach (CourthouseResult courthouse in (e.Result as CourthousesResult).courthouses)
+                    this.cbCourthouse.Items.Add(courthouse);
                 if (this.cbCourthouse.Items.Count > 0)
                 {
                     this.selfChange = true;
@@ -1483,22 +1478,22 @@ namespace DallaZa
             }
         }
 
-        private void onGetFilingMethodsComplete(object sender, DallaZa.WebService.CompleteEventArgs e)
+        private void onGetFilingMethodsComplete(object sender, CompleteEventArgs e)
         {
             if (this.InvokeRequired)
             {
-                this.Invoke((Delegate)new Action<object, DallaZa.WebService.CompleteEventArgs>(this.onGetFilingMethodsComplete), sender, e);
+                this.Invoke(new Action<object, CompleteEventArgs>(this.onGetFilingMethodsComplete), sender, e);
             }
             else
             {
                 WebServiceClient.OnGetFilingMethodsComplete -= this.onGetFilingMethodsComplete;
                 if (!e.Succeeded)
                     return;
-                if (!(e.Result is DallaZa.WebService.FilingMethodsResult))
+                if (!(e.Result is FilingMethodsResult))
                     return;
                 this.cbFilingMethod.Items.Clear();
-                foreach (DallaZa.WebService.FilingMethodResult filingMethod in (e.Result as DallaZa.WebService.FilingMethodsResult).filing_methods)
-                    this.cbFilingMethod.Items.Add((object)filingMethod);
+                foreach (FilingMethodResult filingMethod in (e.Result as FilingMethodsResult).filing_methods)
+                    this.cbFilingMethod.Items.Add(filingMethod);
                 if (this.cbFilingMethod.Items.Count > 0)
                 {
                     this.selfChange = true;
@@ -1541,13 +1536,13 @@ namespace DallaZa
 
         private void onAfterFormShow()
         {
-            DallaZa.MailItemStatus currentItemStatus = DallaZa.MailItemStatus.None;
+            MailItemStatus currentItemStatus = MailItemStatus.None;
             if (this.Item.InspectorLayout == ADXOlInspectorLayout.ADX_OlInspectorMail ||
                 this.Item.InspectorLayout == ADXOlInspectorLayout.ADX_OlInspectorRTFMail)
             {
                 if (this.InspectorObj == null)
                     return;
-                currentItemStatus = OutlookUtils.GetCurrentItemStatus((Explorer)null, this.InspectorObj as Inspector);
+                currentItemStatus = OutlookUtils.GetCurrentItemStatus(null, this.InspectorObj as Inspector);
                 this.UpdateInfo(currentItemStatus);
                 if (this.panelCaseInformation.Visible)
                     this.tbCourtFileNumber.Focus();
@@ -1559,7 +1554,7 @@ namespace DallaZa
             {
                 if (this.ExplorerObj == null)
                     return;
-                currentItemStatus = OutlookUtils.GetCurrentItemStatus(this.ExplorerObj as Explorer, (Inspector)null);
+                currentItemStatus = OutlookUtils.GetCurrentItemStatus(this.ExplorerObj as Explorer, null);
                 this.UpdateInfo(currentItemStatus);
                 if (this.panelCaseInformation.Visible)
                     this.tbCourtFileNumber.Focus();
@@ -1589,7 +1584,7 @@ namespace DallaZa
             if (this.itemEvents == null)
                 return;
             this.itemEvents.RemoveConnection();
-            this.itemEvents = (OutlookItemEventsClass)null;
+            this.itemEvents = null;
         }
 
         private void onPostMessageReceived(object sender, ADXPostMessageReceivedEventArgs e)
@@ -1623,7 +1618,7 @@ namespace DallaZa
             this.changeAttachmentsLinkState();
             if (this.selfChange)
                 return;
-            object comObject = (object)null;
+            object comObject = null;
             try
             {
                 comObject = this.GetItem();
@@ -1638,7 +1633,7 @@ namespace DallaZa
             {
                 if (comObject != null)
                     Marshal.ReleaseComObject(comObject);
-                comObject = (object)null;
+                comObject = null;
             }
         }
 
@@ -1668,8 +1663,8 @@ namespace DallaZa
 
         private void onDragOver(object sender, DragEventArgs e)
         {
-            string[] strArray = e.Data.GetData(DataFormats.FileDrop, false) as string[];
-            if (strArray == null)
+            string[] files = e.Data.GetData(DataFormats.FileDrop, false) as string[];
+            if (files == null)
             {
                 e.Effect = DragDropEffects.None;
                 dragOver = false;
@@ -1684,10 +1679,10 @@ namespace DallaZa
         private void onDragDrop(object sender, DragEventArgs e)
         {
             this.dragOver = false;
-            string[] strArray = e.Data.GetData(DataFormats.FileDrop, false) as string[];
-            if (strArray == null)
+            string[] files = e.Data.GetData(DataFormats.FileDrop, false) as string[];
+            if (files == null)
                 return;
-            try { this.AddAttachments(strArray); } catch (Exception) { }
+            try { this.AddAttachments(files); } catch (Exception) { }
         }
 
         private void onDragLeave(object sender, EventArgs e)
@@ -1699,7 +1694,7 @@ namespace DallaZa
         {
             if (this.selfChange)
                 return;
-            object comObject = (object)null;
+            object comObject = null;
             try
             {
                 comObject = this.GetItem();
@@ -1714,7 +1709,7 @@ namespace DallaZa
             {
                 if (comObject != null)
                     Marshal.ReleaseComObject(comObject);
-                comObject = (object)null;
+                comObject = null;
             }
         }
 
@@ -1736,10 +1731,8 @@ namespace DallaZa
         private void seeLessButton_Click(object sender, EventArgs e)
         {
             panelBottom.Visible = !panelBottom.Visible;
-            var text = panelBottom.Visible ? strings.SeeLess : strings.SeeMore;
-            seeLessButton.Text = text;
-            var size = panelBottom.Visible ? new Size(598, 800) : new Size(598, 300);
-            this.Size = size;
+            seeLessButton.Text = panelBottom.Visible ? strings.SeeLess : strings.SeeMore;
+            this.Size = panelBottom.Visible ? new Size(598, 800) : new Size(598, 300);
             panelMain.Refresh();
             this.Refresh();
         }
@@ -1785,7 +1778,7 @@ namespace DallaZa
             this.panelRecipients = new Panel();
             this.labelEditRecipients = new Label();
             this.labelSelectRecipients = new Label();
-            this.buttonSaveRecipients = new CustomButton();
+            this.buttonEditRecipients = new CustomButton();
             this.buttonLoadRecipients = new CustomButton();
             this.panelClearMetadata = new Panel();
             this.labelAttachmentsList = new Label();
@@ -2018,7 +2011,7 @@ namespace DallaZa
             // seeLessButton
             // 
             this.seeLessButton.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Right)));
-            this.seeLessButton.HighlitedImage = null;
+            this.seeLessButton.HighlightedImage = null;
             this.seeLessButton.Image = null;
             this.seeLessButton.Location = new Point(488, 48);
             this.seeLessButton.Name = "seeLessButton";
@@ -2046,7 +2039,7 @@ namespace DallaZa
             this.panelRecipients.BackColor = Color.Transparent;
             this.panelRecipients.Controls.Add(this.labelEditRecipients);
             this.panelRecipients.Controls.Add(this.labelSelectRecipients);
-            this.panelRecipients.Controls.Add(this.buttonSaveRecipients);
+            this.panelRecipients.Controls.Add(this.buttonEditRecipients);
             this.panelRecipients.Controls.Add(this.buttonLoadRecipients);
             this.panelRecipients.Dock = DockStyle.Top;
             this.panelRecipients.Location = new Point(0, 0);
@@ -2074,23 +2067,23 @@ namespace DallaZa
             this.labelSelectRecipients.TabIndex = 2;
             this.labelSelectRecipients.Text = "(Select from pre-defined recipients lists)";
             // 
-            // buttonSaveRecipients
+            // buttonEditRecipients
             // 
-            this.buttonSaveRecipients.ForeColor = Color.FromArgb(68, 68, 68);
-            this.buttonSaveRecipients.HighlitedImage = null;
-            this.buttonSaveRecipients.Image = null;
-            this.buttonSaveRecipients.Location = new Point(119, 34);
-            this.buttonSaveRecipients.Name = "buttonSaveRecipients";
-            this.buttonSaveRecipients.Size = new Size(128, 26);
-            this.buttonSaveRecipients.TabIndex = 1;
-            this.buttonSaveRecipients.Text = "Edit recipients...";
-            this.buttonSaveRecipients.UseVisualStyleBackColor = true;
-            this.buttonSaveRecipients.Click += new EventHandler(this.onEditRecipientsClicked);
+            this.buttonEditRecipients.ForeColor = Color.FromArgb(68, 68, 68);
+            this.buttonEditRecipients.HighlightedImage = null;
+            this.buttonEditRecipients.Image = null;
+            this.buttonEditRecipients.Location = new Point(119, 34);
+            this.buttonEditRecipients.Name = "buttonEditRecipients";
+            this.buttonEditRecipients.Size = new Size(128, 26);
+            this.buttonEditRecipients.TabIndex = 1;
+            this.buttonEditRecipients.Text = "Edit recipients...";
+            this.buttonEditRecipients.UseVisualStyleBackColor = true;
+            this.buttonEditRecipients.Click += new EventHandler(this.onEditRecipientsClicked);
             // 
             // buttonLoadRecipients
             // 
             this.buttonLoadRecipients.ForeColor = Color.FromArgb(68, 68, 68);
-            this.buttonLoadRecipients.HighlitedImage = null;
+            this.buttonLoadRecipients.HighlightedImage = null;
             this.buttonLoadRecipients.Image = null;
             this.buttonLoadRecipients.Location = new Point(119, 3);
             this.buttonLoadRecipients.Name = "buttonLoadRecipients";
@@ -2299,7 +2292,7 @@ namespace DallaZa
             // 
             // buttonFile
             // 
-            this.buttonFile.HighlitedImage = Resources.file_32x32;
+            this.buttonFile.HighlightedImage = Resources.file_32x32;
             this.buttonFile.Image = Resources.file_32x32;
             this.buttonFile.Location = new Point(35, 139);
             this.buttonFile.Name = "buttonFile";
@@ -2450,7 +2443,7 @@ namespace DallaZa
             // buttonTagOrganization
             // 
             this.buttonTagOrganization.ForeColor = Color.FromArgb(68, 68, 68);
-            this.buttonTagOrganization.HighlitedImage = null;
+            this.buttonTagOrganization.HighlightedImage = null;
             this.buttonTagOrganization.Image = null;
             this.buttonTagOrganization.Location = new Point(428, 25);
             this.buttonTagOrganization.Name = "buttonTagOrganization";
@@ -2463,7 +2456,7 @@ namespace DallaZa
             // buttonTagSender
             // 
             this.buttonTagSender.ForeColor = Color.FromArgb(68, 68, 68);
-            this.buttonTagSender.HighlitedImage = null;
+            this.buttonTagSender.HighlightedImage = null;
             this.buttonTagSender.Image = null;
             this.buttonTagSender.Location = new Point(335, 25);
             this.buttonTagSender.Name = "buttonTagSender";
@@ -2476,7 +2469,7 @@ namespace DallaZa
             // buttonTagRecipientEmail
             // 
             this.buttonTagRecipientEmail.ForeColor = Color.FromArgb(68, 68, 68);
-            this.buttonTagRecipientEmail.HighlitedImage = null;
+            this.buttonTagRecipientEmail.HighlightedImage = null;
             this.buttonTagRecipientEmail.Image = null;
             this.buttonTagRecipientEmail.Location = new Point(212, 25);
             this.buttonTagRecipientEmail.Name = "buttonTagRecipientEmail";
@@ -2489,7 +2482,7 @@ namespace DallaZa
             // buttonTagRecipient
             // 
             this.buttonTagRecipient.ForeColor = Color.FromArgb(68, 68, 68);
-            this.buttonTagRecipient.HighlitedImage = null;
+            this.buttonTagRecipient.HighlightedImage = null;
             this.buttonTagRecipient.Image = null;
             this.buttonTagRecipient.Location = new Point(119, 25);
             this.buttonTagRecipient.Name = "buttonTagRecipient";
@@ -2714,7 +2707,7 @@ namespace DallaZa
             // buttonCollaborators
             // 
             this.buttonCollaborators.ForeColor = Color.FromArgb(68, 68, 68);
-            this.buttonCollaborators.HighlitedImage = null;
+            this.buttonCollaborators.HighlightedImage = null;
             this.buttonCollaborators.Image = null;
             this.buttonCollaborators.Location = new Point(119, 3);
             this.buttonCollaborators.Name = "buttonCollaborators";
@@ -2903,7 +2896,7 @@ namespace DallaZa
         private TextBox tbCaseName;
         private Label labelCaseName;
         private CustomButton buttonLoadRecipients;
-        private CustomButton buttonSaveRecipients;
+        private CustomButton buttonEditRecipients;
         private CheckBox checkBoxClearMetadata;
         private LinkLabel linkSelectAttachments;
         private Label labelTitle;

@@ -381,9 +381,9 @@ namespace DallaZa
 
 
 
-                object status = GetUserProperty(item, "Evtenix-status");
+                string status = GetUserProperty(item, "Evtenix-status");
                 if (status == null) return MailItemStatus.None;
-                if (string.IsNullOrEmpty(status.ToString())) return MailItemStatus.None;
+                if (string.IsNullOrEmpty(status)) return MailItemStatus.None;
 
                 return (MailItemStatus)Convert.ToInt32(status);
             }
@@ -408,9 +408,9 @@ namespace DallaZa
                 if (!(item is MailItem) && !(item is PostItem))
                     return MailItemStatus.None;
 
-                object status = GetUserProperty(item, "Evtenix-status");
+                string status = GetUserProperty(item, "Evtenix-status");
                 if (status == null) return MailItemStatus.None;
-                if (string.IsNullOrEmpty(status.ToString())) return MailItemStatus.None;
+                if (string.IsNullOrEmpty(status)) return MailItemStatus.None;
 
                 return (MailItemStatus)Convert.ToInt32(status);
             }
@@ -425,11 +425,11 @@ namespace DallaZa
         {
             if (item == null) return;
 
-            object jsonAttachments = GetUserProperty(item, "Evtenix-attachments");
+            string jsonAttachments = GetUserProperty(item, "Evtenix-attachments");
             if (jsonAttachments == null) return;
-            if (string.IsNullOrEmpty(jsonAttachments.ToString())) return;
+            if (string.IsNullOrEmpty(jsonAttachments)) return;
 
-            List<AttachmentWrapper> wrappers = JsonConvert.DeserializeObject<List<AttachmentWrapper>>(jsonAttachments.ToString());
+            List<AttachmentWrapper> wrappers = JsonConvert.DeserializeObject<List<AttachmentWrapper>>(jsonAttachments);
             foreach (AttachmentWrapper wrapper in wrappers)
             {
                 if (File.Exists(wrapper.FilePath) && wrapper.FilePath.Contains(Utils.TempFolderPath))
@@ -599,8 +599,8 @@ namespace DallaZa
             {
                 if (item == null) return false;
 
-                object processed = GetUserProperty(item, "Evtenix-processed");
-                if (processed == null || string.IsNullOrEmpty(processed.ToString())) return false;
+                string processed = GetUserProperty(item, "Evtenix-processed");
+                if (processed == null || string.IsNullOrEmpty(processed)) return false;
 
                 return true;
             }
@@ -755,12 +755,12 @@ namespace DallaZa
 
                 }
 
-                object pins = GetUserProperty(item, "Evtenix-pins");
+                string pins = GetUserProperty(item, "Evtenix-pins");
 
                 Dictionary<string, string> dicPins = null;
                 try
                 {
-                    dicPins = JsonConvert.DeserializeObject<Dictionary<string, string>>(pins.ToString());
+                    dicPins = JsonConvert.DeserializeObject<Dictionary<string, string>>(pins);
                 }
                 catch (System.Exception)
                 {
