@@ -17,7 +17,7 @@ using Xunit;
 
 namespace DallaZa.Tests
 {
-    /// <summary>The menu's and command bar's other jobs and the registry settings (issue 6).</summary>
+    /// <summary>The menu's and command bar's other commands and the registry settings.</summary>
     public class MenuTests
     {
         static string En(string key) => strings.ResourceManager.GetString(key, new CultureInfo("en"));

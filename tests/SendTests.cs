@@ -343,7 +343,7 @@ namespace DallaZa.Tests
         }
     }
 
-    /// <summary>Job 6: the sends the add-in refuses, each leaving the item editable and nothing posted.</summary>
+    /// <summary>The sends the add-in refuses, each leaving the item editable and nothing posted.</summary>
     public class SendRefusalTests
     {
         static void send(InspectorWindow window, EvtenixForm form) =>

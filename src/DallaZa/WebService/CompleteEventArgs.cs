@@ -1,12 +1,4 @@
-using DallaZa.Properties;
-using Microsoft.Office.Interop.Outlook;
-using Microsoft.WindowsAzure.Storage;
-using Microsoft.WindowsAzure.Storage.Auth;
-using Microsoft.WindowsAzure.Storage.Blob;
-using Newtonsoft.Json;
 using System;
-using System.Net.Cache;
-using System.Windows;
 
 namespace DallaZa.WebService
 {

@@ -197,7 +197,7 @@ namespace DallaZa.WebService
 
         public static void Init()
         {
-            System.Net.ServicePointManager.ServerCertificateValidationCallback += (sender, certificate, chain, sslPolicyErrors) => { return sslPolicyErrors == System.Net.Security.SslPolicyErrors.None; };
+            ServicePointManager.ServerCertificateValidationCallback += (sender, certificate, chain, sslPolicyErrors) => { return sslPolicyErrors == System.Net.Security.SslPolicyErrors.None; };
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
 
             if (authResult == null)
@@ -219,9 +219,7 @@ namespace DallaZa.WebService
             authResult = null;
             AddinSettings.LastAuthResult = authResult;
             using LoginForm loginForm = new LoginForm();
-            DialogResult diagres = loginForm.ShowDialog();
-
-            if (diagres == DialogResult.OK)
+            if (loginForm.ShowDialog() == DialogResult.OK)
                 return true;
                 
             return false;
@@ -398,10 +396,10 @@ namespace DallaZa.WebService
                 response.Close();
                 response = null;
             }
-            catch (System.Net.WebException wex)
+            catch (WebException wex)
             {
                 wex.Response?.Close(); // the error response, read by nobody, gives its connection back
-                if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
+                if (wex.Status == WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
                     if (TryLogin())
                     {
@@ -493,10 +491,10 @@ namespace DallaZa.WebService
                 response.Close();
                 response = null;
             }
-            catch (System.Net.WebException wex)
+            catch (WebException wex)
             {
                 wex.Response?.Close(); // the error response, read by nobody, gives its connection back
-                if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
+                if (wex.Status == WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
                     if (TryLogin())
                     {
@@ -548,10 +546,10 @@ namespace DallaZa.WebService
                 response.Close();
                 response = null;
             }
-            catch (System.Net.WebException wex)
+            catch (WebException wex)
             {
                 wex.Response?.Close(); // the error response, read by nobody, gives its connection back
-                if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
+                if (wex.Status == WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
                     if (TryLogin())
                     {
@@ -632,10 +630,10 @@ namespace DallaZa.WebService
                 response.Close();
                 response = null;
             }
-            catch (System.Net.WebException wex)
+            catch (WebException wex)
             {
                 wex.Response?.Close(); // the error response, read by nobody, gives its connection back
-                if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
+                if (wex.Status == WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
                     if (TryLogin())
                     {
@@ -724,10 +722,10 @@ namespace DallaZa.WebService
             {
                 //no need to log this
             }
-            catch (System.Net.WebException wex)
+            catch (WebException wex)
             {
                 wex.Response?.Close(); // the error response, read by nobody, gives its connection back
-                if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
+                if (wex.Status == WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
                     if (TryLogin())
                     {
@@ -783,9 +781,9 @@ namespace DallaZa.WebService
             {
                 //no need to log this
             }
-            catch (System.Net.WebException wex)
+            catch (WebException wex)
             {
-                if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
+                if (wex.Status == WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
                     wex.Response.Close();
                     if (TryLogin())
@@ -797,7 +795,7 @@ namespace DallaZa.WebService
                         return null;
                     }
                 }
-                else if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("422"))
+                else if (wex.Status == WebExceptionStatus.ProtocolError && wex.ToString().Contains("422"))
                 {
                     ErrorsResult errs = JsonConvert.DeserializeObject<ErrorsResult>(getResponseJson(wex.Response));
                     if (errs != null)
@@ -851,9 +849,9 @@ namespace DallaZa.WebService
             {
                 //no need to log this
             }
-            catch (System.Net.WebException wex)
+            catch (WebException wex)
             {
-                if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
+                if (wex.Status == WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
                     wex.Response.Close();
                     if (TryLogin())
@@ -865,7 +863,7 @@ namespace DallaZa.WebService
                         return null;
                     }
                 }
-                else if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("422"))
+                else if (wex.Status == WebExceptionStatus.ProtocolError && wex.ToString().Contains("422"))
                 {
                     ErrorsResult errs = JsonConvert.DeserializeObject<ErrorsResult>(getResponseJson(wex.Response));
                     if (errs != null)
@@ -919,9 +917,9 @@ namespace DallaZa.WebService
             {
                 //no need to log this
             }
-            catch (System.Net.WebException wex)
+            catch (WebException wex)
             {
-                if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
+                if (wex.Status == WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
                     wex.Response.Close();
                     if (TryLogin())
@@ -933,7 +931,7 @@ namespace DallaZa.WebService
                         return null;
                     }
                 }
-                else if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("422"))
+                else if (wex.Status == WebExceptionStatus.ProtocolError && wex.ToString().Contains("422"))
                 {
                     ErrorsResult errs = JsonConvert.DeserializeObject<ErrorsResult>(getResponseJson(wex.Response));
                     if (errs != null)
@@ -987,9 +985,9 @@ namespace DallaZa.WebService
             {
                 //no need to log this
             }
-            catch (System.Net.WebException wex)
+            catch (WebException wex)
             {
-                if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
+                if (wex.Status == WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
                     wex.Response.Close();
                     if (TryLogin())
@@ -1001,7 +999,7 @@ namespace DallaZa.WebService
                         return null;
                     }
                 }
-                else if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("422"))
+                else if (wex.Status == WebExceptionStatus.ProtocolError && wex.ToString().Contains("422"))
                 {
                     ErrorsResult errs = JsonConvert.DeserializeObject<ErrorsResult>(getResponseJson(wex.Response));
                     if (errs != null)
@@ -1050,10 +1048,10 @@ namespace DallaZa.WebService
                 response.Close();
                 response = null;
             }
-            catch (System.Net.WebException wex)
+            catch (WebException wex)
             {
                 wex.Response?.Close(); // the error response, read by nobody, gives its connection back
-                if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
+                if (wex.Status == WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
                     if (TryLogin())
                     {
@@ -1134,10 +1132,10 @@ namespace DallaZa.WebService
                 response.Close();
                 response = null;
             }
-            catch (System.Net.WebException wex)
+            catch (WebException wex)
             {
                 wex.Response?.Close(); // the error response, read by nobody, gives its connection back
-                if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
+                if (wex.Status == WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
                     if (TryLogin())
                     {
@@ -1195,8 +1193,8 @@ namespace DallaZa.WebService
             try
             {
                 //client ID must be unique strngs
-                string ClientID = Guid.NewGuid().ToString();
-                string blobUri = GetAzureSignedUri(ClientID, attachment);
+                string clientID = Guid.NewGuid().ToString();
+                string blobUri = GetAzureSignedUri(clientID, attachment);
 
                 if(string.IsNullOrEmpty(blobUri))
                 {
@@ -1211,7 +1209,7 @@ namespace DallaZa.WebService
                 }
 
                 string requestUri = getBaseUrl() + urls.DocumentUploads;
-                DocumentUploadsParams uploadParams = new DocumentUploadsParams(blobUri, ClientID, attachment.FileName);
+                DocumentUploadsParams uploadParams = new DocumentUploadsParams(blobUri, clientID, attachment.FileName);
                 byte[] data = uploadParams.ToRequestData();
 
                 HttpWebResponse response = getResponse(createRequest(requestUri, data));
@@ -1242,10 +1240,10 @@ namespace DallaZa.WebService
             {
                 //no need to log this
             }
-            catch (System.Net.WebException wex)
+            catch (WebException wex)
             {
                 wex.Response?.Close(); // the error response, read by nobody, gives its connection back
-                if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
+                if (wex.Status == WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
                     if (TryLogin())
                     {
@@ -1307,10 +1305,10 @@ namespace DallaZa.WebService
             {
                 //no need to log this
             }
-            catch (System.Net.WebException wex)
+            catch (WebException wex)
             {
                 wex.Response?.Close(); // the error response, read by nobody, gives its connection back
-                if (wex.Status == System.Net.WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
+                if (wex.Status == WebExceptionStatus.ProtocolError && wex.ToString().Contains("401"))
                 {
                     if (TryLogin())
                     {
@@ -1337,7 +1335,7 @@ namespace DallaZa.WebService
             try
             {
                 CloudBlockBlob blob = new CloudBlockBlob(new Uri(uri));
-                blob.UploadFromFile(attachment.FilePath, System.IO.FileMode.Open);
+                blob.UploadFromFile(attachment.FilePath);
                 return true;
             }
             catch (Microsoft.WindowsAzure.Storage.StorageException stex)
